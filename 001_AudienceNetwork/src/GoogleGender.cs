@@ -1,0 +1,8 @@
+public enum GoogleGender {
+	/// <summary>
+	/// Unknown is 0, so a default-valued gender reads as Unknown.
+	/// </summary>
+	Unknown   = 0,
+	Male = 1,
+	Female = 2
+}
