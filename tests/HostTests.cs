@@ -1,0 +1,23 @@
+using UnityEngine;
+using Xunit;
+
+public class HostTests
+{
+	[Fact]
+	public void TheStartReachesTheMenuFromSceneZeroAndWakesItsScript()
+	{
+		Play.Fresh();
+		Assert.Equal("init", Application.loadedLevelName);
+		Play.Do("wait 1");
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.Equal("Play", Play.Text("GUI/play_button/text"));
+	}
+
+	[Fact]
+	public void AMistypedPathOrCommandAnswersWithAnErrorLine()
+	{
+		Play.Fresh();
+		Assert.Equal("error: no object at GUI/nothing", Play.Do("wait 1", "tap GUI/nothing"));
+		Assert.StartsWith("error: unknown command", Play.Do("jump"));
+	}
+}
