@@ -114,7 +114,7 @@ namespace Host
 			var worlds = Obj("endless_worlds", gui, false);
 			for (int i = 1; i <= 5; i++) Icon(Button(worlds, "world" + i), "lock");
 
-			Add<Camera>(Obj("Main Camera", tag: "MainCamera", at: new Vector3(0, 3, -10)));
+			Add<Camera>(Obj("camera", tag: "MainCamera", at: new Vector3(0, 3, -10)));
 			var slot = Obj("automat", tag: "automat", at: new Vector3(-4, 7, -22));
 			Add<slots>(slot, s =>
 			{
@@ -182,7 +182,7 @@ namespace Host
 			foreach (var b in new[] { "menu_pause_menu", "menu_pause_replay", "menu_pause_play" }) Correct(Button(pause, b), true);
 			Text(Obj("timer", gui, false));
 
-			var cam = Obj("Main Camera", tag: "MainCamera", at: new Vector3(10, 4, -12));
+			var cam = Obj("camera", tag: "MainCamera", at: new Vector3(10, 4, -12));
 			Add<Camera>(cam);
 			Add<camera_control>(cam, c => c.vec = new Vector3(0, 3, -12));
 			Obj("car", Obj("car_root", cam));

@@ -24,7 +24,7 @@ static class Play
 	public static void Menu()
 	{
 		Fresh();
-		Do("wait 2.5", "tap GUI/day_reward/ok");
+		Do("wait 3", "tap GUI/day_reward/ok");
 	}
 
 	/// <summary>A level loaded straight from its name with the car already chosen.</summary>

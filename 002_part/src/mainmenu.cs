@@ -1175,7 +1175,8 @@ public class mainmenu : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows the daily reward window and pays time_reward × 10 coins into PlayerPrefs. Example: 3
+	/// Shows the daily reward window and pays time_reward × 10 coins into PlayerPrefs and the
+	/// balance. Example: 3
 	/// days shows "3" followed by the word for days and pays 30 coins. The days number and the word
 	/// are joined with no space.
 	/// </summary>
@@ -1186,6 +1187,7 @@ public class mainmenu : MonoBehaviour {
 		day_reward_coins_text.text = (time_reward * 10).ToString();
 		state = "day_reward";
 		PlayerPrefs.SetInt("coins",PlayerPrefs.GetInt("coins")+ time_reward *10);
+		UpdateCoins();
 	}
 
 	/// <summary>

@@ -322,7 +322,9 @@ namespace UnityEngine
 			for (var t = from.GetType(); t != typeof(Component); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
+#pragma warning disable SYSLIB0050 // the engine's own rule for what an instance copies
+					if (f.IsInitOnly || f.IsNotSerialized) continue;
+#pragma warning restore SYSLIB0050
 					if (t.Assembly != typeof(Engine).Assembly && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
