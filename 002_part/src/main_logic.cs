@@ -139,9 +139,9 @@ public class main_logic : MonoBehaviour
 	/// </summary>
 	public virtual void Awake()
 	{
-		// Coin progress keys differ by mode. Normal levels use "<name>coins" and city levels use
-		// "<name>coins_desert". The first level of each mode reads the key with index 0 instead of
-		// its own name.
+		// Coin progress keys differ by mode and are indexed one below the level's number, the keys
+		// Finish writes and the menu reads: level "3" reads "2coins" and city level "desert3"
+		// reads "desert2coins_desert".
 		if ( !( city ) )
 		{
 			if ( Application.loadedLevelName == "1" )
@@ -150,7 +150,7 @@ public class main_logic : MonoBehaviour
 			}
 			else
 			{
-				collected_coins_at_level = PlayerPrefs.GetInt( Application.loadedLevelName + "coins" );
+				collected_coins_at_level = PlayerPrefs.GetInt( ( int.Parse( Application.loadedLevelName ) - 1 ) + "coins" );
 			}
 		}
 		else
@@ -161,7 +161,7 @@ public class main_logic : MonoBehaviour
 			}
 			else
 			{
-				collected_coins_at_level = PlayerPrefs.GetInt( Application.loadedLevelName + "coins_desert" );
+				collected_coins_at_level = PlayerPrefs.GetInt( "desert" + ( int.Parse( Application.loadedLevelName.Substring( 6 ) ) - 1 ) + "coins_desert" );
 			}
 		}
 		if ( PlayerPrefs.HasKey( "DoubleTutor" ) )
@@ -585,9 +585,10 @@ public class main_logic : MonoBehaviour
 							state = "offer";
 						}
 					}
-					if ( double_button.HitTest( touch.position ) && touch.phase == TouchPhase.Began )
+					if ( double_button.HitTest( touch.position ) && touch.phase == TouchPhase.Began && double_button.gameObject.activeInHierarchy )
 					{
-						// The button hides at once so a second tap cannot start another video.
+						// Only a shown button takes the tap, and it hides at once so a second tap
+						// cannot start another video.
 						// Results come back through DoubleVideoComplete.
 						double_button.gameObject.SetActive( false );
 						if ( unityAds )
