@@ -19,8 +19,8 @@ public class AdsStandIn : MonoBehaviour
 	/// <summary>A rewarded video names its placement; a plain ad, sent without one, pays nothing.</summary>
 	void Play(string placement)
 	{
+		Debug.Log("Ad shown: " + (placement ?? "plain"));
 		if (placement == null) return;
-		Debug.Log("Ad video watched: " + placement);
 		Gui()?.SendMessage(placement == "double" ? "DoubleVideoComplete" : "BilingResultVideo", true, SendMessageOptions.DontRequireReceiver);
 	}
 

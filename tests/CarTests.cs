@@ -9,14 +9,6 @@ public class CarTests
 	static car_control Control => Car.GetComponent<car_control>();
 	static WheelCollider[] Wheels => Enumerable.Range(1, 4).Select(i => Car.transform.Find("wheel" + i).GetComponent<WheelCollider>()).ToArray();
 
-	/// <summary>A configured template, instantiated the way the engine does.</summary>
-	static GameObject Spawn(Action<GameObject> build)
-	{
-		var template = Engine.Prefab(new GameObject("thing"));
-		build(template);
-		return (GameObject)UnityEngine.Object.Instantiate(template);
-	}
-
 	[Fact]
 	public void OneFingerOnTheRightDrivesOnTheLeftReversesAndLiftingBrakes()
 	{
@@ -95,7 +87,7 @@ public class CarTests
 	public void TheButtonControlSpinsEveryWheelUpToItsCapWhileHeld()
 	{
 		Play.Level("1");
-		var thing = Spawn(t =>
+		var thing = Play.Spawn(t =>
 		{
 			var c = t.AddComponent<new_control>();
 			c.wheels = Enumerable.Range(1, 4).Select(i => new GameObject("w" + i) { }.AddComponent<Rigidbody>()).ToArray();
@@ -116,7 +108,7 @@ public class CarTests
 	public void TheSmallCarsEngineRevsWhileTheScreenIsTouched()
 	{
 		Play.Level("1");
-		var aud = Spawn(t => { t.AddComponent<AudioSource>(); t.AddComponent<oka_sound>(); }).GetComponent<AudioSource>();
+		var aud = Play.Spawn(t => { t.AddComponent<AudioSource>(); t.AddComponent<oka_sound>(); }).GetComponent<AudioSource>();
 		Input.Press(new Vector2(700, 300), 5);
 		Play.Do("wait 0.04");
 		Assert.Equal(1.6f, aud.pitch);

@@ -49,6 +49,7 @@ public class LevelTests
 			Play.Level("1");
 			Assert.Equal("Переиграть", Play.Text("GUI/menu_win/menu_win_replay/text"));
 			Assert.Equal("Починить", Play.Text("GUI/repair_button/text"));
+			Assert.StartsWith("Нажмите на правую", Play.Text("helper/left"));
 		}
 		finally { CultureInfo.CurrentUICulture = culture; }
 	}

@@ -20,6 +20,14 @@ static class Play
 	public static string Text(string path) => Get<GUIText>(path).text;
 	public static bool Shown(string path) => Game.Find(path).activeInHierarchy;
 
+	/// <summary>A configured template, instantiated the way the engine does.</summary>
+	public static GameObject Spawn(Action<GameObject> build, string name = "thing")
+	{
+		var template = Engine.Prefab(new GameObject(name));
+		build(template);
+		return (GameObject)UnityEngine.Object.Instantiate(template);
+	}
+
 	/// <summary>Fresh install, menu reached, intro over and the daily reward closed.</summary>
 	public static void Menu()
 	{

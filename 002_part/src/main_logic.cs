@@ -141,7 +141,7 @@ public class main_logic : MonoBehaviour
 	{
 		// Coin progress keys differ by mode and are indexed one below the level's number, the keys
 		// Finish writes and the menu reads: level "3" reads "2coins" and city level "desert3"
-		// reads "desert2coins_desert".
+		// reads "desert2coins_desert". The endless level has no number and places no coins here.
 		if ( !( city ) )
 		{
 			if ( Application.loadedLevelName == "1" )
@@ -150,7 +150,7 @@ public class main_logic : MonoBehaviour
 			}
 			else
 			{
-				collected_coins_at_level = PlayerPrefs.GetInt( ( int.Parse( Application.loadedLevelName ) - 1 ) + "coins" );
+				collected_coins_at_level = int.TryParse( Application.loadedLevelName, out int level ) ? PlayerPrefs.GetInt( ( level - 1 ) + "coins" ) : 0;
 			}
 		}
 		else
@@ -534,7 +534,7 @@ public class main_logic : MonoBehaviour
 			}
 		}
 		// Win-menu buttons act only in normal levels. The endless result screen is handled in the
-		// "dead" block, because Dead sets "win" without these menus.
+		// "dead" block, the state Dead sets on endless levels.
 		if ( state == "win" )
 		{
 			foreach ( Touch touch in Input.touches )
@@ -1160,11 +1160,11 @@ public class main_logic : MonoBehaviour
 			car.BroadcastMessage( "StopControl", SendMessageOptions.DontRequireReceiver );
 			menu_dead.SetActive( true );
 		}
-		// Endless runs have no death screen. A crash ends the run as a win, shows distance and
-		// speed, and banks the coins.
+		// Endless runs have no death screen. A crash ends the run with the endless result menu,
+		// whose buttons the "dead" block reads, shows distance and speed, and banks the coins.
 		if ( endless_level )
 		{
-			state = "win";
+			state = "dead";
 			menu_win_endless.SetActive( true );
 			pause_window.gameObject.BroadcastMessage( "AnimBack", SendMessageOptions.DontRequireReceiver );
 			cam.SendMessage( "StopTrack", SendMessageOptions.DontRequireReceiver );
