@@ -95,7 +95,7 @@ namespace Host
 					var hit = new Collision
 					{
 						relativeVelocity = new Vector3(Number(args[1]), 0, 0),
-						contacts = new[] { new ContactPoint { point = c.transform.position, normal = Vector3.up, thisCollider = c } }
+						contacts = new[] { new ContactPoint { point = c.transform.position, thisCollider = c } }
 					};
 					var body = c.attachedRigidbody;
 					(body != null ? body.gameObject : c.gameObject).SendMessage("OnCollisionEnter", hit, SendMessageOptions.DontRequireReceiver);

@@ -1176,9 +1176,8 @@ public class mainmenu : MonoBehaviour {
 
 	/// <summary>
 	/// Shows the daily reward window and pays time_reward × 10 coins into PlayerPrefs and the
-	/// balance. Example: 3
-	/// days shows "3" followed by the word for days and pays 30 coins. The days number and the word
-	/// are joined with no space.
+	/// balance. Example: 3 days shows "3" followed by the word for days and pays 30 coins. The days
+	/// number and the word are joined with no space.
 	/// </summary>
 	public virtual void DayReward(){
 		day_reward_window.gameObject.SetActive(true);

@@ -13,10 +13,8 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Color color = new Color(1, 1, 1, 1);
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		public void SetFloat(string property, float value) => floats[property] = value;
-		public float GetFloat(string property) => floats.TryGetValue(property, out var v) ? v : 0;
+		/// <summary>A shader property: there is no renderer to read it.</summary>
+		public void SetFloat(string property, float value) { }
 	}
 	public class Mesh : Object
 	{
@@ -50,7 +48,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float pitch = 1, volume = 1;
+		public float pitch = 1;
 		public bool isPlaying;
 		/// <summary>Every clip started, in order: what a listener would have heard.</summary>
 		[NonSerialized] public readonly List<AudioClip> played = new List<AudioClip>();
@@ -128,17 +126,16 @@ namespace UnityEngine
 	}
 	public struct WheelHit
 	{
-		public float forwardSlip, sidewaysSlip;
-		public Vector3 point;
+		public float forwardSlip;
 	}
 	/// <summary>Stands on flat ground: always grounded, no slip, turning with its body's speed.</summary>
 	public class WheelCollider : Collider
 	{
 		public float motorTorque, brakeTorque, radius = 0.5f;
-		public WheelFrictionCurve forwardFriction, sidewaysFriction;
+		public WheelFrictionCurve forwardFriction;
 		public float rpm => attachedRigidbody == null ? 0 : attachedRigidbody.velocity.magnitude / (2 * (float)Math.PI * radius) * 60;
 		public void GetWorldPose(out Vector3 pos, out Quaternion quat) { pos = transform.position; quat = transform.rotation; }
-		public bool GetGroundHit(out WheelHit hit) { hit = new WheelHit { point = transform.position }; return true; }
+		public bool GetGroundHit(out WheelHit hit) { hit = new WheelHit(); return true; }
 	}
 
 	public struct JointLimits { public float min, max; }
@@ -157,8 +154,8 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
+		public Vector3 point;
+		public Collider thisCollider;
 	}
 	public class Collision
 	{
@@ -166,17 +163,12 @@ namespace UnityEngine
 		public ContactPoint[] contacts = new ContactPoint[0];
 		/// <summary>The other body, or null for a static world.</summary>
 		public Rigidbody rigidbody;
-		public Collider collider;
-		public GameObject gameObject => collider?.gameObject;
-		public Transform transform => collider?.transform;
 	}
 
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public float distance;
 		public Collider collider;
-		public Transform transform => collider?.transform;
 	}
 
 	public static class Physics
@@ -207,7 +199,7 @@ namespace UnityEngine
 				}
 				if (miss || near > far || near <= 0 || near > best) continue;
 				best = near;
-				hit = new RaycastHit { point = origin + d * near, distance = near, collider = c };
+				hit = new RaycastHit { point = origin + d * near, collider = c };
 			}
 			return hit.collider != null;
 		}

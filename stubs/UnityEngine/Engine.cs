@@ -348,8 +348,6 @@ namespace UnityEngine
 			g.prefab = true;
 			return g;
 		}
-
-		public static void Keep(GameObject g) => g.kept = true;
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

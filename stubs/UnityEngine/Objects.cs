@@ -126,7 +126,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
 		public Coroutine StartCoroutine(string method, object value = null) => Engine.StartCoroutine(this, (IEnumerator)Engine.Invoke(this, method, value), method);
 		public void StopCoroutine(string method) => Engine.StopCoroutines(this, method);
-		public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
 		public static void print(object message) => Debug.Log(message);
 	}
 
@@ -160,7 +159,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => localPos; set => localPos = value; }
 		public Quaternion localRotation { get => localRot; set => localRot = value; }
 		public Vector3 localScale { get => localScl; set => localScl = value; }
-		public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 		public Matrix4x4 localToWorldMatrix => (parent == null ? Matrix4x4.identity : parent.localToWorldMatrix) * Matrix4x4.TRS(localPos, localRot, localScl);
 		public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 		public Vector3 position

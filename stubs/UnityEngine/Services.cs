@@ -42,7 +42,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime => Engine.Step;
 		public static float fixedDeltaTime => Engine.Step;
-		public static float time => (float)Engine.time;
 		public static float timeScale = 1;
 	}
 
