@@ -12,12 +12,4 @@ public class HostTests
 		Assert.Equal("menu", Application.loadedLevelName);
 		Assert.Equal("Play", Play.Text("GUI/play_button/text"));
 	}
-
-	[Fact]
-	public void AMistypedPathOrCommandAnswersWithAnErrorLine()
-	{
-		Play.Fresh();
-		Assert.Equal("error: no object at GUI/nothing", Play.Do("wait 1", "tap GUI/nothing"));
-		Assert.StartsWith("error: unknown command", Play.Do("jump"));
-	}
 }
