@@ -47,6 +47,15 @@ namespace Host
 			Add<BillingStandIn>(Obj("billing", tag: "billing"));
 		}
 
+		/// <summary>What the menu and the levels both find under their GUI root: the black overlay,
+		/// the no-money window and the reward window.</summary>
+		static void CommonGui(GameObject gui)
+		{
+			Add<GUITexture>(Obj("black_splash", gui), t => { t.pixelInset = new Rect(0, 0, Screen.width, Screen.height); t.color = new Color(0, 0, 0, 1); });
+			Text(Window(gui, "no_money_message", "ok", "get").transform.Find("get").gameObject);
+			Window(gui, "revarded_money_message", "ok");
+		}
+
 		static GameObject Window(GameObject gui, string name, params string[] buttons)
 		{
 			var w = Obj(name, gui, false);
@@ -70,7 +79,7 @@ namespace Host
 			Add<AudioSource>(gui);
 			Add<fb>(gui);
 			Button(gui, "music").GetComponent<GUITexture>().texture = Tex("music_on");
-			Add<GUITexture>(Obj("black_splash", gui), t => { t.pixelInset = new Rect(0, 0, Screen.width, Screen.height); t.color = new Color(0, 0, 0, 1); });
+			CommonGui(gui);
 			Text(Correct(Button(gui, "play_button"), false, true));
 			var type = Obj("game_tupe", gui, false);
 			Button(type, "levels"); Button(type, "endless");
@@ -92,13 +101,13 @@ namespace Host
 			var money = Obj("money_box", changer);
 			Text(money, "coins"); Button(money, "pluse");
 			Button(changer, "arrov_left"); Button(changer, "arrov_right");
-			Text(Button(changer, "bay")); Text(Button(changer, "select"));
-			Icon(changer.transform.Find("select").gameObject, "selected").transform.parent = changer.transform;
-			var carLock = Icon(changer.transform.Find("bay").gameObject, "lock");
+			var bay = Button(changer, "bay");
+			var select = Button(changer, "select");
+			Text(bay); Text(select);
+			Icon(select, "selected").transform.parent = changer.transform;
+			var carLock = Icon(bay, "lock");
 			carLock.transform.parent = changer.transform;
 			Text(carLock);
-			Text(Window(gui, "no_money_message", "ok", "get").transform.Find("get").gameObject);
-			Window(gui, "revarded_money_message", "ok");
 			var shop = Window(gui, "add_money_message", "ok");
 			foreach (var pack in new[] { "10", "50", "150", "300", "500", "1000", "3000" }) Text(Button(shop, pack));
 			Window(gui, "wait_billing_message", "close");
@@ -169,14 +178,12 @@ namespace Host
 			Text(Button(help, "ok"));
 			Text(Correct(Button(gui, "repair_button", false), false));
 			Text(Correct(Button(gui, "money_box", false), false), "coins");
-			Text(Window(gui, "no_money_message", "ok", "get").transform.Find("get").gameObject);
-			Window(gui, "revarded_money_message", "ok");
+			CommonGui(gui);
 			var rate = Window(gui, "rate_offer", "close");
 			Text(Button(rate, "5stars")); Text(Button(rate, "poor"));
 			var dead = Obj("menu_dead", gui, false);
 			Button(dead, "menu_dead_replay"); Button(dead, "menu_dead_menu");
 			Correct(Button(gui, "replay_button", false), false);
-			Add<GUITexture>(Obj("black_splash", gui), t => { t.pixelInset = new Rect(0, 0, Screen.width, Screen.height); t.color = new Color(0, 0, 0, 1); });
 			Button(gui, "pause_button");
 			var pause = Obj("menu_pause", gui, false);
 			foreach (var b in new[] { "menu_pause_menu", "menu_pause_replay", "menu_pause_play" }) Correct(Button(pause, b), true);
@@ -190,15 +197,14 @@ namespace Host
 			Add<Light>(Obj("light", tag: "light"));
 			Add<BoxCollider>(Obj("ground", at: new Vector3(-500, -0.5f, 0), scale: new Vector3(4000, 1, 200)));
 			Services();
-			if (endless) { Road(); Zone("start", "start", new Vector3(0, 1, 0), z => z.start = true); return; }
-
 			Zone("start", "start", new Vector3(0, 1, 0), z => z.start = true);
+			if (endless) { Road(); return; }
+
 			Zone("finish", "finish", new Vector3(-600, 1, 0), z => z.finish = true);
 			var splash = Prefab("water_splash");
 			Add<ParticleEmitter>(splash);
 			Zone("water", null, new Vector3(-450, 1, 40), z => { z.dead = true; z.water_splash = splash; });
-			var checkpoint = Obj("checkpoint", at: new Vector3(-300, 0, 0), scale: new Vector3(4, 4, 4));
-			Add<BoxCollider>(checkpoint, c => c.isTrigger = true);
+			var checkpoint = Trigger("checkpoint", new Vector3(-300, 0, 0));
 			Add<save_zone>(checkpoint);
 			Obj("flag", checkpoint);
 			Add<dirt>(Trigger("mud", new Vector3(-150, 0, 20)));
