@@ -35,6 +35,15 @@ public class CarTests
 	}
 
 	[Fact]
+	public void ATouchRightAfterALiftedOneBrakesWhenItLiftsToo()
+	{
+		Play.Level("1");
+		Play.Do("enter start tag:Player", "touch 1000 100 0.3", "touch 200 100 0.1", "wait 0.1");
+		Assert.All(Wheels, w => { Assert.Equal(0, w.motorTorque); Assert.Equal(100, w.brakeTorque); });
+		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+	}
+
+	[Fact]
 	public void TheCarKeepsItsZItsWheelMeshesAndItsSpeedCapAndRecordsTheTopSpeed()
 	{
 		Play.Level("1");

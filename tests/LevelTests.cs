@@ -87,6 +87,14 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void TheDoubleButtonTappedInItsTutorialPaysOnce()
+	{
+		Play.Level("1");
+		Play.Do("enter coin(Clone) tag:Player", "enter finish tag:Player", "wait 0.5", "tap GUI/menu_win/menu_win_double", "wait 0.5");
+		Assert.Equal("coins: 2", Play.Do("tap GUI/menu_win/menu_win_double", "wait 0.5", "prefs coins"));
+	}
+
+	[Fact]
 	public void ACoinCountsOnceAndGoes()
 	{
 		Play.Level("1");

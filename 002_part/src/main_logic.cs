@@ -148,9 +148,9 @@ public class main_logic : MonoBehaviour
 			{
 				collected_coins_at_level = PlayerPrefs.GetInt( "0coins" );
 			}
-			else
+			else if ( !( endless_level ) )
 			{
-				collected_coins_at_level = int.TryParse( Application.loadedLevelName, out int level ) ? PlayerPrefs.GetInt( ( level - 1 ) + "coins" ) : 0;
+				collected_coins_at_level = PlayerPrefs.GetInt( ( int.Parse( Application.loadedLevelName ) - 1 ) + "coins" );
 			}
 		}
 		else
@@ -623,6 +623,9 @@ public class main_logic : MonoBehaviour
 				if ( double_button.HitTest( touch.position ) && touch.phase == TouchPhase.Began )
 				{
 					double_help_window.gameObject.SetActive( false );
+					// The button hides here too, as in the "win" block, so a second tap cannot
+					// start another video.
+					double_button.gameObject.SetActive( false );
 					state = "win";
 					if ( unityAds )
 					{

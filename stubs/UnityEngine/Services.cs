@@ -69,10 +69,10 @@ namespace UnityEngine
 		internal static void Clear() { fingers.Clear(); keys.Clear(); now.Clear(); keysNow.Clear(); }
 
 		/// <summary>A finger down at a screen point on the next frame, lifted after that many
-		/// frames (its last frame reports Ended).</summary>
+		/// frames (its last frame reports Ended). A lifted finger's id is free for the next touch.</summary>
 		public static void Press(Vector2 at, int frames)
 		{
-			int id = Enumerable.Range(0, 10).First(i => fingers.All(f => f.id != i));
+			int id = Enumerable.Range(0, 10).First(i => fingers.All(f => f.id != i || f.to <= Engine.frame));
 			fingers.Add(new Finger { id = id, at = at, from = Engine.frame + 1, to = Engine.frame + 1 + Math.Max(1, frames) });
 		}
 		/// <summary>A key pressed on the next frame.</summary>
