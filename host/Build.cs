@@ -73,16 +73,30 @@ namespace Host
 		/// or the button itself. A slide-in starts one screen below and Anim brings it up.</summary>
 		public static GameObject Correct(GameObject g, bool hidesParent, bool slidesIn = false)
 		{
-			var r = g.GetComponent<GUITexture>().pixelInset;
-			float tenthX = Screen.width / 10, tenthY = Screen.height / 10;
+			var (xp, yp, xs, ys) = Tenths(g);
 			Add<GUICorrection>(g, c =>
 			{
-				c.xp = r.x / tenthX; c.yp = r.y / tenthY; c.xs = r.width / tenthX; c.ys = r.height / tenthY;
+				c.xp = xp; c.yp = yp; c.xs = xs; c.ys = ys;
 				c.back_paretn = hidesParent;
 				c.down_up = slidesIn;
 			});
 			if (slidesIn) g.transform.localPosition = new Vector3(0, -1, 0);
 			return g;
+		}
+
+		/// <summary>GUICorrection_sized keeping the texture's rect.</summary>
+		public static void Sized(GameObject g)
+		{
+			var (xp, yp, xs, ys) = Tenths(g);
+			Add<GUICorrection_sized>(g, c => { c.xp = xp; c.yp = yp; c.xs = xs; c.ys = ys; });
+		}
+
+		/// <summary>The texture's rect in tenths of the screen, as the GUI scripts take it.</summary>
+		static (float xp, float yp, float xs, float ys) Tenths(GameObject g)
+		{
+			var r = g.GetComponent<GUITexture>().pixelInset;
+			float tenthX = Screen.width / 10, tenthY = Screen.height / 10;
+			return (r.x / tenthX, r.y / tenthY, r.width / tenthX, r.height / tenthY);
 		}
 	}
 }

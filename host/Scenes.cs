@@ -138,6 +138,8 @@ namespace Host
 			Add<Light>(Obj("l1", lights), l => l.intensity = 1);
 			Add<Light>(Obj("l2", lights), l => l.intensity = 0.5f);
 			Add<slots_light>(lights);
+			var playServices = Obj("play_services");
+			Add<JSUseExample>(playServices); Add<PlayServicesStandIn>(playServices);
 			Services();
 		}
 
@@ -184,10 +186,10 @@ namespace Host
 			var dead = Obj("menu_dead", gui, false);
 			Button(dead, "menu_dead_replay"); Button(dead, "menu_dead_menu");
 			Correct(Button(gui, "replay_button", false), false);
-			Button(gui, "pause_button");
+			Sized(Button(gui, "pause_button"));
 			var pause = Obj("menu_pause", gui, false);
 			foreach (var b in new[] { "menu_pause_menu", "menu_pause_replay", "menu_pause_play" }) Correct(Button(pause, b), true);
-			Text(Obj("timer", gui, false));
+			Add<GUICorrectionText>(Text(Obj("timer", gui, false)).gameObject, c => { c.xp = 4.5f; c.yp = 9.3f; c.sizet = 0.5f; });
 
 			var cam = Obj("camera", tag: "MainCamera", at: new Vector3(10, 4, -12));
 			Add<Camera>(cam);
@@ -204,7 +206,7 @@ namespace Host
 			var splash = Prefab("water_splash");
 			Add<ParticleEmitter>(splash);
 			Zone("water", null, new Vector3(-450, 1, 40), z => { z.dead = true; z.water_splash = splash; });
-			var checkpoint = Trigger("checkpoint", new Vector3(-300, 0, 0));
+			var checkpoint = Trigger("checkpoint", new Vector3(-300, 3, 0));
 			Add<save_zone>(checkpoint);
 			Obj("flag", checkpoint);
 			Add<dirt>(Trigger("mud", new Vector3(-150, 0, 20)));
@@ -281,7 +283,7 @@ namespace Host
 			bool twoDoors = deform == typeof(deformBux) || deform == typeof(deformPirojok) || deform == typeof(deformniva);
 			var meshCar = Obj("MeshCar", car);
 			Part(meshCar, "body", false, Vector3.zero);
-			var doors = twoDoors ? new[] { "left_door", "right_door", "zad_left_door", "zad_right_door" } : deform == typeof(deform2doors) ? new[] { "fdoor_left", "fdoor_right" } : new[] { "fdoor_left", "fdoor_right", "rdoor_left", "rdoor_right" };
+			var doors = twoDoors ? new[] { "left_door", "right_door", "zad_left_door", "zad_right_door" }.Take(deform == typeof(deformniva) ? 2 : 4).ToArray() : deform == typeof(deform2doors) ? new[] { "fdoor_left", "fdoor_right" } : new[] { "fdoor_left", "fdoor_right", "rdoor_left", "rdoor_right" };
 			for (int i = 0; i < doors.Length; i++) Part(meshCar, doors[i], hinged, new Vector3(i - 1.5f, 0.5f, i % 2 == 0 ? -1 : 1));
 			Part(meshCar, "kapot", hinged, new Vector3(-2, 0.8f, 0));
 			Part(meshCar, "bogaj", hinged, new Vector3(2, 0.8f, 0));
@@ -295,6 +297,8 @@ namespace Host
 				Obj("wheel" + i + "m", car, at: at);
 				Add<BoxCollider>(Obj("wheel" + i + "_ind", car, at: at), c => c.isTrigger = true);
 			}
+			if (name == "buggy") Add<new_control>(car, c => c.wheels = Enumerable.Range(1, 4).Select(i => Add<Rigidbody>(car.transform.Find("wheel" + i + "m").gameObject)).ToArray());
+			if (name == "oka") Add<oka_sound>(car);
 			Obj("fari", car, false);
 			Obj("center_of_mass", car, at: new Vector3(0, -0.3f, 0));
 			Add<ParticleEmitter>(Obj("dust", car));

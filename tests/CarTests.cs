@@ -95,15 +95,8 @@ public class CarTests
 	[Fact]
 	public void TheButtonControlSpinsEveryWheelUpToItsCapWhileHeld()
 	{
-		Play.Level("1");
-		var thing = Play.Spawn(t =>
-		{
-			var c = t.AddComponent<new_control>();
-			c.wheels = Enumerable.Range(1, 4).Select(i => new GameObject("w" + i) { }.AddComponent<Rigidbody>()).ToArray();
-			foreach (var w in c.wheels) w.transform.parent = t.transform;
-		});
-		var wheels = thing.GetComponent<new_control>().wheels;
-		Assert.All(wheels, w => Assert.Same(thing.transform, w.transform.parent));
+		Play.Level("1", "buggy");
+		var wheels = Car.GetComponent<new_control>().wheels;
 		Play.Do("touch 700 300 0.1");
 		Assert.All(wheels, w => Assert.Equal(10, w.angularVelocity.z, 3));
 		Play.Do("touch 700 300 1");
@@ -117,7 +110,7 @@ public class CarTests
 	public void TheSmallCarsEngineRevsWhileTheScreenIsTouched()
 	{
 		Play.Level("1");
-		var aud = Play.Spawn(t => { t.AddComponent<AudioSource>(); t.AddComponent<oka_sound>(); }).GetComponent<AudioSource>();
+		var aud = Car.GetComponent<AudioSource>();
 		Input.Press(new Vector2(700, 300), 5);
 		Play.Do("wait 0.04");
 		Assert.Equal(1.6f, aud.pitch);

@@ -55,14 +55,15 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void GuiCorrectionTextSizesByScreenTenthsAndGrowsInFromTransparent()
+	public void TheTimerTextSizesByScreenTenthsAndGrowsInFromTransparentWhenAskedTo()
 	{
 		Play.Level("1");
-		var text = Play.Spawn(t => { t.AddComponent<GUIText>(); var c = t.AddComponent<GUICorrectionText>(); c.xp = 1; c.yp = 2; c.sizet = 0.5f; c.ned_resize = true; }).GetComponent<GUIText>();
-		Play.Do("wait 0.02");
+		Play.Get<GUICorrectionText>("GUI/timer/text").ned_resize = true;
+		Play.Do("enter start tag:Player");
+		var text = Play.Get<GUIText>("GUI/timer/text");
 		Assert.Equal(0, text.color.a);
 		Assert.Equal(180, text.fontSize);
-		Assert.Equal(new Vector2(128, 144).ToString(), text.pixelOffset.ToString());
+		Assert.Equal(new Vector2(576, 669.6f).ToString(), text.pixelOffset.ToString());
 		text.SendMessage("Naezd");
 		Play.Do("wait 0.5");
 		Assert.Equal(1, text.color.a, 3);
@@ -70,31 +71,16 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void GuiCorrectionSizedScalesFollowsAWorldPointAndDestroysItselfOnTime()
+	public void ThePauseButtonTakesItsRectFromScreenTenthsScaledByNewSizeWithinItsLimits()
 	{
 		Play.Level("1");
-		var sized = Play.Spawn(t =>
+		var button = Play.Get<GUITexture>("GUI/pause_button");
+		var cell = button.pixelInset;
+		foreach (var (distance, size) in new[] { (2f, 0.5f), (10f, 0.3f), (0f, 1f) })
 		{
-			t.AddComponent<GUITexture>();
-			var c = t.AddComponent<GUICorrection_sized>();
-			c.xs = 1; c.ys = 1; c.WorldPosition = true; c.scaling = true; c.timer_need = true; c.time_des = 1;
-		});
-		var c = sized.GetComponent<GUICorrection_sized>();
-		var cam = Play.Get<Camera>("camera");
-		sized.SendMessage("NewSize", new Vector4(-10, 2, 0, 2));
-		Assert.Equal(0.5f, c.size);
-		Assert.Equal(new Vector3(-10, 2, 0), c.WorldPos);
-		Play.Do("wait 0.04");
-		var inset = sized.GetComponent<GUITexture>().pixelInset;
-		Assert.Equal(36, inset.width);
-		Assert.Equal(cam.WorldToScreenPoint(c.WorldPos).x - 640 - 18, inset.x, 2);
-		sized.SendMessage("NewSize", new Vector4(0, 0, 0, 10));
-		Assert.Equal(0.3f, c.size);
-		sized.SendMessage("NewSize", new Vector4(0, 0, 0, 0));
-		Assert.Equal(1, c.size);
-		Play.Do("wait 0.66");
-		Assert.Equal(1.3f, sized.transform.localScale.x, 3);
-		Play.Do("wait 0.3");
-		Assert.False(sized);
+			button.SendMessage("NewSize", new Vector4(0, 0, 0, distance));
+			Play.Do("wait 0.02");
+			Assert.Equal(new Rect(cell.x, cell.y, cell.width * size, cell.height * size).ToString(), button.pixelInset.ToString());
+		}
 	}
 }

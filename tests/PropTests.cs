@@ -141,8 +141,7 @@ public class PropTests
 	[Fact]
 	public void ThePlayServicesButtonConnectsAndHearsTheConnectedMessage()
 	{
-		Play.Level("1");
-		Play.Spawn(t => { t.AddComponent<JSUseExample>(); t.AddComponent<PlayServicesStandIn>(); });
+		Play.Menu();
 		Play.Do("touch 100 700 0.02");
 		Assert.DoesNotContain("Player Connected Event received", Engine.Log);
 		Play.Do("touch 100 620 0.02");
