@@ -3,10 +3,7 @@
 // reports the result.
 using System;
 
-public class FB_LoginResult
-{
-	public bool IsSucceeded;
-}
+public class FB_LoginResult { }
 
 public class SPFacebook
 {
@@ -23,7 +20,7 @@ public class SPFacebook
 	{
 		UnityEngine.Debug.Log("Facebook login asks for: " + string.Join(", ", permissions));
 		IsLoggedIn = true;
-		OnAuthCompleteAction?.Invoke(new FB_LoginResult { IsSucceeded = true });
+		OnAuthCompleteAction?.Invoke(new FB_LoginResult());
 	}
 
 	internal static void Reset()

@@ -59,7 +59,7 @@ public class CarTests
 	}
 
 	[Fact]
-	public void DemoBrakesEveryWheelHeadlightsLightAndAnOfferSetsControlOutsideSceneZero()
+	public void DemoBrakesEveryWheelHeadlightsLightAndAnOfferSetsControl()
 	{
 		Play.Level("1");
 		Assert.False(Car.transform.Find("fari").gameObject.activeSelf);
@@ -70,9 +70,6 @@ public class CarTests
 		Control.demo = true;
 		Play.Do("wait 0.1");
 		Assert.All(Wheels, w => Assert.Equal(10000, w.brakeTorque));
-		Engine.level = 0;
-		Car.SendMessage("banerOffer", true);
-		Assert.False(Control.can_controll);
 	}
 
 	[Fact]

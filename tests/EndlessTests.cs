@@ -7,6 +7,7 @@ public class EndlessTests
 	static GameObject Car => GameObject.FindGameObjectWithTag("Player");
 	static Transform Generator => Play.Find("generator").transform;
 	static Transform[] Pieces => Enumerable.Range(0, Generator.childCount).Select(Generator.GetChild).ToArray();
+	static GameObject[] Coins => Engine.Roots().Where(g => g.name == "coin(Clone)").ToArray();
 	/// <summary>Rocks and trees a fifth of a fifth of the length, grass the length, and the two markers.</summary>
 	static int Children(float length) => 2 * ((int)(length / 5) / 5) + (int)(length / 5) * 5 + 2;
 
@@ -26,7 +27,11 @@ public class EndlessTests
 			Assert.Equal(Children(piece.localScale.x), piece.childCount);
 			attach = piece.Find("start").position;
 		}
-		foreach (var coin in Engine.Roots().Where(g => g.name == "coin(Clone)"))
+		// A batch of four pieces has no coin about two times in five: the road grows until one has.
+		for (int batch = 0; batch < 50 && Coins.Length == 0; batch++)
+			Play.Do($"move tag:Player {Pieces[Pieces.Length - 4].position.x - 1} 1 0");
+		Assert.NotEmpty(Coins);
+		foreach (var coin in Coins)
 		{
 			Assert.Equal(5.41f, coin.transform.position.z, 3);
 			Assert.Contains(Pieces, p => p.localScale.x == 40 && p.position.x == coin.transform.position.x);

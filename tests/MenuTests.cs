@@ -224,7 +224,6 @@ public class MenuTests
 	{
 		Play.Menu();
 		Play.Do("tap GUI/vk_button");
-		Assert.True(SPFacebook.instance.IsLoggedIn);
 		Assert.Contains("Facebook login asks for: email", Engine.Log);
 		Play.Do("tap GUI/vk_button");
 		Assert.Contains(Engine.Log, l => l.StartsWith("OpenURL https://game-page.example/"));

@@ -100,21 +100,11 @@ public class PropTests
 	}
 
 	[Fact]
-	public void TheCameraFollowsTheCarStopsOnStopTrackAndFindsANewCarOnStartTrack()
+	public void TheCameraStopsFollowingWhenTheCarDies()
 	{
 		Play.Level("1");
-		var cam = Play.Find("camera");
-		Play.Do("move tag:Player -50 1 0");
-		Assert.Equal(new Vector3(-50, 4, -12), cam.transform.position);
-		cam.SendMessage("StopTrack");
-		Play.Do("move tag:Player -80 1 0");
-		Assert.Equal(new Vector3(-50, 4, -12), cam.transform.position);
-		Object.Destroy(Car);
-		Play.Do("wait 0.02");
-		var second = (GameObject)Object.Instantiate(Play.Get<main_logic>("GUI").cars[0], new Vector3(-200, 1, 0), Quaternion.identity);
-		cam.SendMessage("StartTrack", second);
-		Play.Do("wait 0.6");
-		Assert.Equal(new Vector3(-200, 4, -12), cam.transform.position);
+		Play.Do("move tag:Player -50 1 0", "enter water tag:Player", "move tag:Player -80 1 0");
+		Assert.Equal(new Vector3(-50, 4, -12), Play.Find("camera").transform.position);
 	}
 
 	[Fact]

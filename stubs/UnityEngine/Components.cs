@@ -80,8 +80,7 @@ namespace UnityEngine
 	public class Light : Behaviour { public float intensity = 1; }
 	public class Animation : Behaviour
 	{
-		public bool isPlaying;
-		public bool Play() => isPlaying = true;
+		public bool Play() => true;
 	}
 	public class ParticleEmitter : Component { public bool emit; }
 
@@ -102,7 +101,7 @@ namespace UnityEngine
 		public Vector3 velocity, angularVelocity, centerOfMass;
 		public float mass = 1, maxAngularVelocity = 7;
 		public bool isKinematic;
-		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+		public Quaternion rotation => transform.rotation;
 		public void MoveRotation(Quaternion q) => transform.rotation = q;
 		/// <summary>One physics step of the torque turns into spin, capped at maxAngularVelocity.</summary>
 		public void AddTorque(float x, float y, float z)
@@ -118,7 +117,6 @@ namespace UnityEngine
 		public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 	}
 	public class BoxCollider : Collider { }
-	public class MeshCollider : Collider { }
 
 	public struct WheelFrictionCurve
 	{

@@ -315,8 +315,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Copies what the engine would serialize: every field of the engine's own
-		/// components, the public and [SerializeField] fields of scripts. References into the
-		/// copied hierarchy point at the copy.</summary>
+		/// components, the public fields of scripts. References into the copied hierarchy point
+		/// at the copy.</summary>
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
 			for (var t = from.GetType(); t != typeof(Component); t = t.BaseType)
@@ -325,7 +325,7 @@ namespace UnityEngine
 #pragma warning disable SYSLIB0050 // the engine's own rule for what an instance copies
 					if (f.IsInitOnly || f.IsNotSerialized) continue;
 #pragma warning restore SYSLIB0050
-					if (t.Assembly != typeof(Engine).Assembly && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (t.Assembly != typeof(Engine).Assembly && !f.IsPublic) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 		}
@@ -349,7 +349,4 @@ namespace UnityEngine
 			return g;
 		}
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 }

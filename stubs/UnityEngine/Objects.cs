@@ -45,7 +45,6 @@ namespace UnityEngine
 			components.Add(transform);
 			Engine.objects.Add(this);
 		}
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject gameObject => this;
 		public bool activeSelf => active;
@@ -93,16 +92,11 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
 		public override string name { get => go.name; set => go.name = value; }
-		public string tag { get => go.tag; set => go.tag = value; }
 		public T GetComponent<T>() where T : Component => go.GetComponent<T>();
-		public Component GetComponent(Type t) => go.GetComponent(t);
 		public T GetComponentInChildren<T>() where T : Component => go.GetComponentInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() where T : Component => go.GetComponentInParent<T>();
 		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(method, value, options);
 		public void SendMessage(string method, SendMessageOptions options) => go.SendMessage(method, null, options);
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(method, value, options);
-		public void BroadcastMessage(string method, SendMessageOptions options) => go.BroadcastMessage(method, null, options);
 	}
 
 	public class Behaviour : Component

@@ -12,8 +12,8 @@ using System.Text.Json;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None, Space = 32 }
+	public enum TouchPhase { Began, Stationary, Ended, Canceled }
+	public enum KeyCode { Space = 32 }
 	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Portuguese = 28, Russian = 30, Spanish = 34, Unknown = 42 }
 
 	public static class Application
