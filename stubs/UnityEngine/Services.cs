@@ -69,7 +69,8 @@ namespace UnityEngine
 		internal static void Clear() { fingers.Clear(); keys.Clear(); now.Clear(); keysNow.Clear(); }
 
 		/// <summary>A finger down at a screen point on the next frame, lifted after that many
-		/// frames (its last frame reports Ended). A lifted finger's id is free for the next touch.</summary>
+		/// frames (its last frame reports Ended). A lifted finger's id is free for the next
+		/// touch.</summary>
 		public static void Press(Vector2 at, int frames)
 		{
 			int id = Enumerable.Range(0, 10).First(i => fingers.All(f => f.id != i || f.to <= Engine.frame));
