@@ -280,10 +280,11 @@ namespace Host
 			Add<Rigidbody>(car, b => b.mass = 100);
 			Add<AudioSource>(car);
 			bool hinged = deform == typeof(deform2doors) || deform == typeof(deformGaz);
-			bool twoDoors = deform == typeof(deformBux) || deform == typeof(deformPirojok) || deform == typeof(deformniva);
+			bool rearDoors = deform == typeof(deformBux) || deform == typeof(deformPirojok);
 			var meshCar = Obj("MeshCar", car);
 			Part(meshCar, "body", false, Vector3.zero);
-			var doors = twoDoors ? new[] { "left_door", "right_door", "zad_left_door", "zad_right_door" }.Take(deform == typeof(deformniva) ? 2 : 4).ToArray() : deform == typeof(deform2doors) ? new[] { "fdoor_left", "fdoor_right" } : new[] { "fdoor_left", "fdoor_right", "rdoor_left", "rdoor_right" };
+			var doors = rearDoors ? new[] { "left_door", "right_door", "zad_left_door", "zad_right_door" } : deform == typeof(deformniva) ? new[] { "left_door", "right_door" }
+				: deform == typeof(deform2doors) ? new[] { "fdoor_left", "fdoor_right" } : new[] { "fdoor_left", "fdoor_right", "rdoor_left", "rdoor_right" };
 			for (int i = 0; i < doors.Length; i++) Part(meshCar, doors[i], hinged, new Vector3(i - 1.5f, 0.5f, i % 2 == 0 ? -1 : 1));
 			Part(meshCar, "kapot", hinged, new Vector3(-2, 0.8f, 0));
 			Part(meshCar, "bogaj", hinged, new Vector3(2, 0.8f, 0));
