@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -166,6 +167,26 @@ public class MenuTests
 		Play.Do("tap GUI/automat/back_button");
 		Assert.False(Play.Shown("GUI/automat"));
 		Assert.Equal(normal, cam.position);
+	}
+
+	[Fact]
+	public void EachWinTierDrawsAmongAllOfItsPrizes()
+	{
+		Play.Menu();
+		Play.Do("touch 100 600 0.02", "wait 0.5");
+		var slot = Play.Find("automat").GetComponent<slots>();
+		// Every win is big on a tier roll of 0..33 and medium above: those rolls alone pay only 250, 100 and 75.
+		slot.win_percent = 100; slot.big_win = 33; slot.med_win = 99; slot.role_c = 1;
+		var prizes = new HashSet<int>();
+		for (int spin = 0; spin < 80 && !(prizes.Contains(125) && (prizes.Contains(500) || prizes.Contains(-1))); spin++)
+		{
+			Play.Do("touch 700 300 0.02", "wait 3");
+			prizes.Add(Play.Shown("GUI/automat/win/coins") ? int.Parse(Play.Text("GUI/automat/win/coins")) : -1);
+			Play.Do("tap GUI/automat/win/ok");
+		}
+		Assert.Subset(new HashSet<int> { 250, 500, -1, 125, 100, 75 }, prizes);
+		Assert.Contains(125, prizes);
+		Assert.True(prizes.Contains(500) || prizes.Contains(-1));
 	}
 
 	[Fact]

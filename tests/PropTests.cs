@@ -26,6 +26,10 @@ public class PropTests
 		Assert.Equal(0, Car.transform.Find("wheel2").GetComponent<WheelCollider>().forwardFriction.stiffness);
 		Play.Do("exit mud tag:Player/wheel1_ind");
 		Assert.Equal(1, wheel.forwardFriction.stiffness);
+		// Into a second mud zone before leaving the first, then out of the first and the second.
+		Object.Instantiate(Play.Find("mud"));
+		Play.Do("enter mud tag:Player/wheel1_ind", "enter mud(Clone) tag:Player/wheel1_ind", "exit mud tag:Player/wheel1_ind", "exit mud(Clone) tag:Player/wheel1_ind");
+		Assert.Equal(1, wheel.forwardFriction.stiffness);
 	}
 
 	[Fact]

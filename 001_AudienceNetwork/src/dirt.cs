@@ -9,6 +9,11 @@ public class dirt : MonoBehaviour
 	/// restored on exit.
 	/// </summary>
 	private WheelFrictionCurve[] start_friction = new WheelFrictionCurve[4];
+	/// <summary>
+	/// Whether this zone saved the wheel's friction: a wheel already in another mud zone keeps the
+	/// friction that zone saved.
+	/// </summary>
+	private bool[] saved = new bool[4];
     void  Start ()
     {
     	// Forward friction in mud has low stiffness (0.3) and loses grip after 0.4 slip.
@@ -25,27 +30,31 @@ public class dirt : MonoBehaviour
   		// The "_ind" trigger child picks the matching WheelCollider under the same root.
   		if (other.gameObject.name == "wheel1_ind")
   		{
-  			// The original friction is saved on every enter; if a wheel enters a second mud zone
-  			// before leaving the first, the mud value is saved instead and later restored.
-  			start_friction[0] =  other.transform.root.Find("wheel1").gameObject.GetComponent<WheelCollider>().forwardFriction;
+  			// The original friction is saved on enter, unless the wheel already has mud friction
+  			// from another zone.
+  			saved[0] = !other.transform.root.Find("wheel1").gameObject.GetComponent<WheelCollider>().forwardFriction.Equals(friction);
+  			if (saved[0]) start_friction[0] =  other.transform.root.Find("wheel1").gameObject.GetComponent<WheelCollider>().forwardFriction;
   			other.transform.root.Find("wheel1").gameObject.GetComponent<WheelCollider>().forwardFriction = friction;
   		}
   		
   		if (other.gameObject.name == "wheel2_ind")
   		{
-  			start_friction[1] =  other.transform.root.Find("wheel2").gameObject.GetComponent<WheelCollider>().forwardFriction;
+  			saved[1] = !other.transform.root.Find("wheel2").gameObject.GetComponent<WheelCollider>().forwardFriction.Equals(friction);
+  			if (saved[1]) start_friction[1] =  other.transform.root.Find("wheel2").gameObject.GetComponent<WheelCollider>().forwardFriction;
   			other.transform.root.Find("wheel2").gameObject.GetComponent<WheelCollider>().forwardFriction = friction;
   		}
   		
   		if (other.gameObject.name == "wheel3_ind")
   		{
-  			start_friction[2] =  other.transform.root.Find("wheel3").gameObject.GetComponent<WheelCollider>().forwardFriction;
+  			saved[2] = !other.transform.root.Find("wheel3").gameObject.GetComponent<WheelCollider>().forwardFriction.Equals(friction);
+  			if (saved[2]) start_friction[2] =  other.transform.root.Find("wheel3").gameObject.GetComponent<WheelCollider>().forwardFriction;
   			other.transform.root.Find("wheel3").gameObject.GetComponent<WheelCollider>().forwardFriction = friction;
   		}
   		
   		if (other.gameObject.name == "wheel4_ind")
   		{
-  			start_friction[3] =  other.transform.root.Find("wheel4").gameObject.GetComponent<WheelCollider>().forwardFriction;
+  			saved[3] = !other.transform.root.Find("wheel4").gameObject.GetComponent<WheelCollider>().forwardFriction.Equals(friction);
+  			if (saved[3]) start_friction[3] =  other.transform.root.Find("wheel4").gameObject.GetComponent<WheelCollider>().forwardFriction;
   			other.transform.root.Find("wheel4").gameObject.GetComponent<WheelCollider>().forwardFriction = friction;
   		}
  	}
@@ -54,24 +63,24 @@ public class dirt : MonoBehaviour
  	{
   		if (other.gameObject.name == "wheel1_ind")
   		{
-  			// Exit restores whatever was saved on the matching enter; an exit with no earlier
-  			// enter writes a default struct.
-  			other.transform.root.Find("wheel1").gameObject.GetComponent<WheelCollider>().forwardFriction = start_friction[0];
+  			// Exit restores what this zone saved on the matching enter; a zone that saved nothing
+  			// leaves the friction as it is.
+  			if (saved[0]) other.transform.root.Find("wheel1").gameObject.GetComponent<WheelCollider>().forwardFriction = start_friction[0];
   		}
   		
   		if (other.gameObject.name == "wheel2_ind")
   		{
-  			other.transform.root.Find("wheel2").gameObject.GetComponent<WheelCollider>().forwardFriction = start_friction[1];
+  			if (saved[1]) other.transform.root.Find("wheel2").gameObject.GetComponent<WheelCollider>().forwardFriction = start_friction[1];
   		}
   		
   		if (other.gameObject.name == "wheel3_ind")
   		{
-  			other.transform.root.Find("wheel3").gameObject.GetComponent<WheelCollider>().forwardFriction = start_friction[2];
+  			if (saved[2]) other.transform.root.Find("wheel3").gameObject.GetComponent<WheelCollider>().forwardFriction = start_friction[2];
   		}
   		
   		if (other.gameObject.name == "wheel4_ind")
   		{
-  			other.transform.root.Find("wheel4").gameObject.GetComponent<WheelCollider>().forwardFriction = start_friction[3];
+  			if (saved[3]) other.transform.root.Find("wheel4").gameObject.GetComponent<WheelCollider>().forwardFriction = start_friction[3];
   		}
  	}
 }

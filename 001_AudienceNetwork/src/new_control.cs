@@ -18,10 +18,10 @@ public class new_control : MonoBehaviour
     	if (Input.GetMouseButton(0))
     	{
     		// Holding the button applies constant torque around z; releasing it drops torque to
-    		// zero.
+    		// zero, also when the release frame ran no physics step.
     		axel = 100;
     	}
-    	if (Input.GetMouseButtonUp(0))
+    	if (Input.GetMouseButtonUp(0) || !Input.GetMouseButton(0))
     	{
     		axel = 0;
     	}

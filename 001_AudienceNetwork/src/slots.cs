@@ -82,12 +82,13 @@ public class slots : MonoBehaviour {
 					wins = true;
 					// The second roll picks the tier: up to big_win is big, up to med_win is
 					// medium, and above that is small. With the defaults 2 and 10 that is 3, 8 and
-					// 89 in 100.
+					// 89 in 100. A big or medium win rolls once more for one of its three prizes.
 					rnd = Random.Range(0,100); // for big win chance
 					print("second"+rnd);
 					print("win");
 					if(rnd<=big_win)
 					{
+						rnd = Random.Range(0,100);
 						if(rnd<=33)
 						{
 							wheel1_ang = 120;
@@ -111,8 +112,9 @@ public class slots : MonoBehaviour {
 							prise = -1; //landrover
 						}
 					}
-					if(rnd>big_win&&rnd<=med_win)
+					else if(rnd>big_win&&rnd<=med_win)
 					{
+						rnd = Random.Range(0,100);
 						if(rnd<=33)
 						{
 							wheel1_ang = 160;
@@ -135,7 +137,7 @@ public class slots : MonoBehaviour {
 							prise = 75;
 						}
 					}
-					if(rnd>med_win)
+					else if(rnd>med_win)
 					{
 						if(rnd<=33)
 						{
@@ -163,9 +165,9 @@ public class slots : MonoBehaviour {
 				else
 				{
 					wins = false;
-					wheel1_ang = Random.Range(0,10)*40;
-					wheel2_ang = Random.Range(0,10)*40;
-					wheel3_ang = Random.Range(0,10)*40;
+					wheel1_ang = Random.Range(0,9)*40;
+					wheel2_ang = Random.Range(0,9)*40;
+					wheel3_ang = Random.Range(0,9)*40;
 					// A loss must not show three equal angles, so the third reel moves one
 					// 40-degree step.
 					if(wheel1_ang==wheel2_ang && wheel1_ang==wheel3_ang && wheel2_ang==wheel1_ang)
