@@ -40,6 +40,13 @@ public class CarTests
 		Play.Level("1");
 		Play.Do("enter start tag:Player", "touch 1000 100 0.3", "touch 200 100 0.1", "wait 0.1");
 		Assert.All(Wheels, w => { Assert.Equal(0, w.motorTorque); Assert.Equal(100, w.brakeTorque); });
+		// A finger left alone when an earlier one lifts is touch 0 but keeps its own id.
+		Input.Press(new Vector2(1000, 100), 5);
+		Input.Press(new Vector2(1000, 100), 15);
+		Play.Do("wait 0.2");
+		Assert.All(Wheels, w => Assert.Equal(1500, w.motorTorque));
+		Play.Do("wait 0.2");
+		Assert.All(Wheels, w => { Assert.Equal(0, w.motorTorque); Assert.Equal(100, w.brakeTorque); });
 		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
 	}
 
@@ -194,10 +201,11 @@ public class CarTests
 		var rest = body.GetComponent<MeshFilter>().sharedMesh.vertices;
 		Play.Do("hit tag:Player 0.5 MeshCar/body");
 		Assert.Equal(rest, body.GetComponent<MeshFilter>().sharedMesh.vertices);
-		Play.Do("hit tag:Player 30 MeshCar/body");
+		Play.Do("hit tag:Player 30 MeshCar/body", "hit tag:Player 30 MeshCar/body");
 		float Dent() => rest.Zip(body.GetComponent<MeshFilter>().sharedMesh.vertices, (a, b) => (a - b).magnitude).Max();
 		Assert.InRange(Dent(), 0.01f, 0.2001f);
-		Play.Do("wait 2");
+		// Neither a weak contact nor a hit on another part keeps the dent.
+		Play.Do("hit tag:Player 0.5 MeshCar/body", "hit tag:Player 30 MeshCar/bamper", "wait 2");
 		Assert.True(Dent() < 0.01f);
 
 		foreach (var name in parts)
@@ -213,6 +221,19 @@ public class CarTests
 		}
 		Play.Do("hit tag:Player 50 MeshCar/body");
 		Assert.All(parts, name => Assert.Single(Engine.Roots().Single(g => g.name == name).GetComponentsInChildren<HingeJoint>()));
+	}
+
+	[Fact]
+	public void ACarBuiltWithoutLooseDoorsTakesAFastHitWhole()
+	{
+		Play.Level("1");
+		var oka = Play.Get<main_logic>("GUI").cars.First(c => c.name == "oka");
+		oka.GetComponent<deform2doors>().enable_parts = false;
+		UnityEngine.Object.Destroy(Car);
+		UnityEngine.Object.Instantiate(oka);
+		Play.Do("wait 0.02", "hit tag:Player 41 MeshCar/body");
+		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+		Assert.Same(Car.transform, Car.transform.Find("MeshCar/fdoor_right").root);
 	}
 
 	[Theory]

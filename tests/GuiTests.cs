@@ -13,9 +13,12 @@ public class GuiTests
 		Play.Level("1");
 		var plain = Texture(c => { c.xp = 1; c.yp = 2; c.xs = 3; c.ys = 1; });
 		var fixedSize = Texture(c => { c.xp = 1; c.yp = 2; c.xs = 3; c.ys = 1; c.fixedsize = true; c.center = true; });
-		Play.Do("wait 0.02");
+		var kept = Texture(c => { c.xs = 1; c.ys = 1; c.center = true; c.update_pos = false; });
+		kept.GetComponent<GUITexture>().pixelInset = new Rect(640, 360, 10, 10);
+		Play.Do("wait 0.06");
 		Assert.Equal(new Rect(128, 144, 384, 72).ToString(), plain.GetComponent<GUITexture>().pixelInset.ToString());
 		Assert.Equal(new Rect(128 - 108, 144 - 36, 216, 72).ToString(), fixedSize.GetComponent<GUITexture>().pixelInset.ToString());
+		Assert.Equal(new Rect(635, 355, 128, 72).ToString(), kept.GetComponent<GUITexture>().pixelInset.ToString());
 	}
 
 	[Fact]

@@ -49,7 +49,7 @@ public class LevelTests
 			Play.Level("1");
 			Assert.Equal("Переиграть", Play.Text("GUI/menu_win/menu_win_replay/text"));
 			Assert.Equal("Починить", Play.Text("GUI/repair_button/text"));
-			Assert.StartsWith("Нажмите на правую", Play.Text("helper/left"));
+			Assert.StartsWith("Нажмите на левую", Play.Text("helper/left"));
 		}
 		finally { CultureInfo.CurrentUICulture = culture; }
 	}
@@ -128,6 +128,11 @@ public class LevelTests
 		Assert.Equal(2, Coins);
 		Play.Do("tap GUI/double_money_message/ok", "tap GUI/menu_win/menu_win_continue", "wait 2.5");
 		Assert.Equal("2", Application.loadedLevelName);
+
+		Play.Level("desert1");
+		PlayerPrefs.SetInt("desert0coins_desert", 2);
+		Play.Do("load desert1", "wait 0.1", "enter start tag:Player", "enter coin(Clone) tag:Player", "enter finish tag:Player");
+		Assert.Equal(3, PlayerPrefs.GetInt("desert0coins_desert"));
 	}
 
 	[Fact]

@@ -29,6 +29,7 @@ public class GUICorrection : MonoBehaviour
 	public bool back_paretn = true;
 	
 	private GUITexture textur = null;
+	private bool centered = false;
 	
 	public bool needAd = false;
 	public bool After_Click = false;
@@ -179,11 +180,11 @@ public class GUICorrection : MonoBehaviour
 					textur.pixelInset = new Rect (screenx * xp - (textur.pixelInset.width / 2), screeny * yp - (textur.pixelInset.height / 2), screenx * xs, screeny * ys);
 			}
 		} else {
-			// Without update_pos the inset is shifted by half its size every frame, so with center
-			// on the image keeps moving down and left.
-			if (center == true) {
+			// Without update_pos the inset keeps its own place: with center on it is shifted by half
+			// its size once, in the first frame.
+			if (center == true && centered == false) {
 				textur.pixelInset = new Rect (textur.pixelInset.x - (textur.pixelInset.width / 2), (textur.pixelInset.y - (textur.pixelInset.height / 2)), textur.pixelInset.width, textur.pixelInset.height);
-				
+				centered = true;
 			}
 			
 			if (fixedsize == true) {

@@ -210,7 +210,7 @@ public class car_control : MonoBehaviour
 							breake=0;
 						}
 						// если контроллер касания равен стадии окончания или отмены 
-						if(Input.GetTouch(fing).phase==TouchPhase.Ended||Input.GetTouch(fing).phase==TouchPhase.Canceled)
+						if(Input.GetTouch(i).phase==TouchPhase.Ended||Input.GetTouch(i).phase==TouchPhase.Canceled)
 						{
 							// выключаем эмиттер пыли
 							dust.emit=false;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
  [System.Serializable]
 public class deform2doors : MonoBehaviour
@@ -24,6 +25,7 @@ public class deform2doors : MonoBehaviour
     private Mesh mesh;
     private Transform deformobj;
     private Vector3[] permaVerts;
+    private Dictionary<Mesh, Vector3[]> restShapes = new Dictionary<Mesh, Vector3[]>();
     private bool sleep = true;
 
     private HingeJoint hj;
@@ -55,9 +57,10 @@ public class deform2doors : MonoBehaviour
         	bogaj = meshCar.Find("bogaj");
 		}
 
-        // Slots 1 and 3 are never read here, but they start true like the rest.
+        // Slots 1 and 3 are never read here. Without enable_parts no part is found, so none is
+        // marked as still to be freed.
         for (int i = 0; i < have_joint.Length; i++)
-            have_joint[i] = true;
+            have_joint[i] = enable_parts;
         
         // Each hinge's settings are saved, then its joint and body are removed, so the part rides
         // rigidly with the car until a hit frees it. The saved values rebuild the same hinge
@@ -117,10 +120,9 @@ public class deform2doors : MonoBehaviour
             // the shared mesh asset unchanged.
             mesh = collision.contacts[0].thisCollider.GetComponent<MeshFilter>().mesh;
             deformobj = collision.contacts[0].thisCollider.transform;
-            // Rest positions are taken from the mesh as it is at this hit, so dents that have not
-            // yet sprung back become part of the new rest shape. Update only springs back the part
-            // hit last.
-            permaVerts = mesh.vertices;
+            // Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+            // whole dent and the part springs back to it whatever hits come later.
+            if (!restShapes.TryGetValue(mesh, out permaVerts)) restShapes[mesh] = permaVerts = mesh.vertices;
 
             if (onCollision)
 			{
@@ -283,21 +285,27 @@ public class deform2doors : MonoBehaviour
             if (!(bounceBackSpeed <= 0))
             {
                 sleep = true;
-                Vector3[] vertices = mesh.vertices;
-                for (int i = 0; i < vertices.Length; i++)
+                // Every part dented so far springs back toward its own rest shape.
+                foreach (var part in restShapes)
                 {
-                    // Each frame closes the fraction deltaTime*bounceBackSpeed of the gap. At 60
-                    // fps and a speed of 3 that is 5% per frame, so vertices ease back along a
-                    // decaying curve. If the product is above 1, a vertex overshoots its rest
-                    // position.
-                    vertices[i] += (permaVerts[i] - vertices[i]) * (Time.deltaTime * bounceBackSpeed);
-                    // The mesh stays awake while any vertex is still bounceBackSleepCap or more
-                    // from rest.
-                    if (!(((permaVerts[i] - vertices[i]).magnitude < bounceBackSleepCap) == true)) sleep = false;
+                    mesh = part.Key;
+                    permaVerts = part.Value;
+                    Vector3[] vertices = mesh.vertices;
+                    for (int i = 0; i < vertices.Length; i++)
+                    {
+                        // Each frame closes the fraction deltaTime*bounceBackSpeed of the gap. At 60
+                        // fps and a speed of 3 that is 5% per frame, so vertices ease back along a
+                        // decaying curve. If the product is above 1, a vertex overshoots its rest
+                        // position.
+                        vertices[i] += (permaVerts[i] - vertices[i]) * (Time.deltaTime * bounceBackSpeed);
+                        // The mesh stays awake while any vertex is still bounceBackSleepCap or more
+                        // from rest.
+                        if (!(((permaVerts[i] - vertices[i]).magnitude < bounceBackSleepCap) == true)) sleep = false;
+                    }
+                    mesh.vertices = vertices;
+                    mesh.RecalculateNormals();
+                    mesh.RecalculateBounds();
                 }
-                mesh.vertices = vertices;
-                mesh.RecalculateNormals();
-                mesh.RecalculateBounds();
             }
         }
 

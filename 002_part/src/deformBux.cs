@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
  [System.Serializable]
 public class deformBux : MonoBehaviour
@@ -24,6 +25,7 @@ public class deformBux : MonoBehaviour
     private Mesh mesh;
     private Transform deformobj;
     private Vector3[] permaVerts;
+    private Dictionary<Mesh, Vector3[]> restShapes = new Dictionary<Mesh, Vector3[]>();
     private bool sleep = true;
 
     private HingeJoint hj;
@@ -63,9 +65,9 @@ public class deformBux : MonoBehaviour
         {
             mesh = collision.contacts[0].thisCollider.GetComponent<MeshFilter>().mesh;
             deformobj = collision.contacts[0].thisCollider.transform;
-            // Rest positions are retaken at every hit, so unrecovered dents become the new rest
-            // shape.
-            permaVerts = mesh.vertices;
+            // Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+            // whole dent and the part springs back to it whatever hits come later.
+            if (!restShapes.TryGetValue(mesh, out permaVerts)) restShapes[mesh] = permaVerts = mesh.vertices;
 
             if (onCollision)
             {
@@ -226,18 +228,24 @@ public class deformBux : MonoBehaviour
             if (!(bounceBackSpeed <= 0))
             {
                 sleep = true;
-                Vector3[] vertices = mesh.vertices;
-                for (int i = 0; i < vertices.Length; i++)
+                // Every part dented so far springs back toward its own rest shape.
+                foreach (var part in restShapes)
                 {
-                    // This moves each vertex a fraction deltaTime*bounceBackSpeed of the way back
-                    // per frame, so at 60 fps and a speed of 3 it closes 5% of the gap each frame.
-                    vertices[i] += (permaVerts[i] - vertices[i]) * (Time.deltaTime * bounceBackSpeed);
-                    // Sleep resumes only when every vertex is within bounceBackSleepCap of rest.
-                    if (!(((permaVerts[i] - vertices[i]).magnitude < bounceBackSleepCap) == true)) sleep = false;
+                    mesh = part.Key;
+                    permaVerts = part.Value;
+                    Vector3[] vertices = mesh.vertices;
+                    for (int i = 0; i < vertices.Length; i++)
+                    {
+                        // This moves each vertex a fraction deltaTime*bounceBackSpeed of the way back
+                        // per frame, so at 60 fps and a speed of 3 it closes 5% of the gap each frame.
+                        vertices[i] += (permaVerts[i] - vertices[i]) * (Time.deltaTime * bounceBackSpeed);
+                        // Sleep resumes only when every vertex is within bounceBackSleepCap of rest.
+                        if (!(((permaVerts[i] - vertices[i]).magnitude < bounceBackSleepCap) == true)) sleep = false;
+                    }
+                    mesh.vertices = vertices;
+                    mesh.RecalculateNormals();
+                    mesh.RecalculateBounds();
                 }
-                mesh.vertices = vertices;
-                mesh.RecalculateNormals();
-                mesh.RecalculateBounds();
             }
         }
 

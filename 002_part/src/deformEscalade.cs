@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 [System.Serializable]
 public class deformEscalade : MonoBehaviour {
@@ -23,6 +24,7 @@ public class deformEscalade : MonoBehaviour {
 	private Mesh mesh;
 	private Transform deformobj;
 	private Vector3[] permaVerts;
+	private Dictionary<Mesh, Vector3[]> restShapes = new Dictionary<Mesh, Vector3[]>();
 	private bool sleep = true;
 
 	private HingeJoint hj;
@@ -60,15 +62,13 @@ public class deformEscalade : MonoBehaviour {
 		
 			mesh = collision.contacts[0].thisCollider.GetComponent<MeshFilter>().mesh;
 			deformobj = collision.contacts[0].thisCollider.transform;
-			// The rest shape is re-captured on every hit from the already dented mesh, so
-			// bounce-back returns to the shape at the latest impact, not the factory shape, and
-			// maxDeform limits each hit on its own rather than the total dent.
-			permaVerts = mesh.vertices;
+			// Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+			// whole dent and the part springs back to it whatever hits come later.
+			if (!restShapes.TryGetValue(mesh, out permaVerts)) restShapes[mesh] = permaVerts = mesh.vertices;
 	
 			if (onCollision) {
 		
-				// This check runs after the rest shape is re-captured, so even a soft touch
-				// rebases it. It also skips all door and panel release below minForce.
+				// Below minForce this also skips all door and panel release.
 				if (collision.relativeVelocity.magnitude < minForce) return;
 	
 				sleep = false;
@@ -271,14 +271,19 @@ public class deformEscalade : MonoBehaviour {
 		if (!sleep && bounceBackSpeed > 0) {
 			sleep = true;
 			
-			var vertices = mesh.vertices;
-			for (var v = 0; v < vertices.Length; v++) {
-				vertices[v] += (permaVerts[v] - vertices[v]) * (Time.deltaTime * bounceBackSpeed);
-				if ((permaVerts[v] - vertices[v]).magnitude >= bounceBackSleepCap) sleep = false;
+			// Every part dented so far springs back toward its own rest shape.
+			foreach (var part in restShapes) {
+				mesh = part.Key;
+				permaVerts = part.Value;
+				var vertices = mesh.vertices;
+				for (var v = 0; v < vertices.Length; v++) {
+					vertices[v] += (permaVerts[v] - vertices[v]) * (Time.deltaTime * bounceBackSpeed);
+					if ((permaVerts[v] - vertices[v]).magnitude >= bounceBackSleepCap) sleep = false;
+				}
+				mesh.vertices = vertices;
+				mesh.RecalculateNormals();
+				mesh.RecalculateBounds();
 			}
-			mesh.vertices = vertices;
-			mesh.RecalculateNormals();
-			mesh.RecalculateBounds();
 		}
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityScript.Lang;
 
@@ -188,9 +189,9 @@ public class deformGaz : MonoBehaviour
 			deformobj = collision.contacts[0]
 				.thisCollider.transform;
 
-			// The rest shape is re-read at every hit, so Update springs back toward the mesh as it
-			// was at this hit, and maxDeform caps the offset from that shape.
-			permaVerts = mesh.vertices;
+			// Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+			// whole dent and the part springs back to it whatever hits come later.
+			if (!restShapes.TryGetValue(mesh, out permaVerts)) restShapes[mesh] = permaVerts = mesh.vertices;
 
 			if (onCollision)
 			{
@@ -476,35 +477,41 @@ public class deformGaz : MonoBehaviour
 		if (!sleep && !(bounceBackSpeed <= 0f))
 		{
 			sleep = true;
-			Vector3[] vertices = mesh.vertices;
-			int num = 0;
-			int num2 = Extensions.get_length(vertices) - 1;
-			if (num <= num2)
+			// Every part dented so far springs back toward its own rest shape.
+			foreach (var part in restShapes)
 			{
-				while (true)
+				mesh = part.Key;
+				permaVerts = part.Value;
+				Vector3[] vertices = mesh.vertices;
+				int num = 0;
+				int num2 = Extensions.get_length(vertices) - 1;
+				if (num <= num2)
 				{
-					// Each frame closes a fraction of the remaining gap: speed 2 at deltaTime 0.02
-					// closes 4%. A product of 1 or more overshoots the rest shape.
-					vertices[num] = vertices[num] + (permaVerts[num] -
-						                                 vertices[
-							                                 num]) *
-						(Time.deltaTime * bounceBackSpeed);
+					while (true)
+					{
+						// Each frame closes a fraction of the remaining gap: speed 2 at deltaTime 0.02
+						// closes 4%. A product of 1 or more overshoots the rest shape.
+						vertices[num] = vertices[num] + (permaVerts[num] -
+							                                 vertices[
+								                                 num]) *
+							(Time.deltaTime * bounceBackSpeed);
 
-					// The mesh goes back to sleep only when every vertex is within
-					// bounceBackSleepCap of its rest position.
-					if (!((permaVerts[num] - vertices[num]).magnitude <
-						  bounceBackSleepCap))
-						sleep = false;
+						// The mesh goes back to sleep only when every vertex is within
+						// bounceBackSleepCap of its rest position.
+						if (!((permaVerts[num] - vertices[num]).magnitude <
+							  bounceBackSleepCap))
+							sleep = false;
 
-					if (num == num2)
-						break;
-					num++;
+						if (num == num2)
+							break;
+						num++;
+					}
 				}
-			}
 
-			mesh.vertices = vertices;
-			mesh.RecalculateNormals();
-			mesh.RecalculateBounds();
+				mesh.vertices = vertices;
+				mesh.RecalculateNormals();
+				mesh.RecalculateBounds();
+			}
 		}
 	}
 
@@ -559,6 +566,8 @@ public class deformGaz : MonoBehaviour
 	private Transform deformobj;
 
 	private Vector3[] permaVerts;
+
+	private Dictionary<Mesh, Vector3[]> restShapes = new Dictionary<Mesh, Vector3[]>();
 
 	private bool sleep;
 

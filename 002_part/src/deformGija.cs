@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityScript.Lang;
 using UnityEngine;
 
@@ -51,9 +52,9 @@ public class deformGija : MonoBehaviour
             // others sharing the asset.
             this.mesh = collision.contacts[0].thisCollider.GetComponent<MeshFilter>().mesh;
             this.deformobj = collision.contacts[0].thisCollider.transform;
-            // The snapshot is retaken on every hit, even one below minForce. The cap and the
-            // spring-back target are therefore the shape before this hit, not the first shape.
-            this.permaVerts = this.mesh.vertices;
+            // Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+            // whole dent and the part springs back to it whatever hits come later.
+            if (!this.restShapes.TryGetValue(this.mesh, out this.permaVerts)) this.restShapes[this.mesh] = this.permaVerts = this.mesh.vertices;
             // minForce is compared with relative speed, not with a force.
             if (this.onCollision && (double)collision.relativeVelocity.magnitude >= (double)this.minForce)
             {
@@ -244,30 +245,35 @@ public class deformGija : MonoBehaviour
 
     public virtual void Update()
     {
-        // This runs only after a hit clears sleep, and only on the mesh hit last. A
-        // bounceBackSpeed of 0 turns spring-back off.
+        // This runs only after a hit clears sleep. A bounceBackSpeed of 0 turns spring-back off.
         if (!this.sleep && (double)this.bounceBackSpeed > 0.0)
         {
             this.sleep = true;
-            Vector3[] vertices = this.mesh.vertices;
-            int i = 0;
-            Vector3[] vector = vertices;
-            for (int j = vector.Length; i < j; i++)
+            // Every part dented so far springs back toward its own rest shape.
+            foreach (var part in this.restShapes)
             {
-                // Each frame closes the fraction Time.deltaTime * bounceBackSpeed of the remaining
-                // gap, e.g. 0.02 s * 2 = 4 % per frame, so the return slows as it nears the
-                // snapshot.
-                vertices[i] += (this.permaVerts[i] - vertices[i]) * (Time.deltaTime * this.bounceBackSpeed);
-                // Sleep resumes only once every vertex is within bounceBackSleepCap of the
-                // snapshot.
-                if ((double)Vector3.Distance(this.permaVerts[i], vertices[i]) >= (double)this.bounceBackSleepCap)
+                this.mesh = part.Key;
+                this.permaVerts = part.Value;
+                Vector3[] vertices = this.mesh.vertices;
+                int i = 0;
+                Vector3[] vector = vertices;
+                for (int j = vector.Length; i < j; i++)
                 {
-                    this.sleep = false;
+                    // Each frame closes the fraction Time.deltaTime * bounceBackSpeed of the remaining
+                    // gap, e.g. 0.02 s * 2 = 4 % per frame, so the return slows as it nears the
+                    // snapshot.
+                    vertices[i] += (this.permaVerts[i] - vertices[i]) * (Time.deltaTime * this.bounceBackSpeed);
+                    // Sleep resumes only once every vertex is within bounceBackSleepCap of the
+                    // snapshot.
+                    if ((double)Vector3.Distance(this.permaVerts[i], vertices[i]) >= (double)this.bounceBackSleepCap)
+                    {
+                        this.sleep = false;
+                    }
                 }
+                this.mesh.vertices = vertices;
+                this.mesh.RecalculateNormals();
+                this.mesh.RecalculateBounds();
             }
-            this.mesh.vertices = vertices;
-            this.mesh.RecalculateNormals();
-            this.mesh.RecalculateBounds();
         }
     }
 
@@ -340,6 +346,8 @@ public class deformGija : MonoBehaviour
     private Transform deformobj;
 
     private Vector3[] permaVerts;
+
+    private Dictionary<Mesh, Vector3[]> restShapes = new Dictionary<Mesh, Vector3[]>();
 
     private bool sleep;
 

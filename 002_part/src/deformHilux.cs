@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 [System.Serializable]
 public class deformHilux : MonoBehaviour
@@ -23,6 +24,7 @@ public class deformHilux : MonoBehaviour
     private Transform deformobj;
 
     private Vector3[] permaVerts;
+    private Dictionary<Mesh, Vector3[]> restShapes = new Dictionary<Mesh, Vector3[]>();
 
     private bool sleep = true;
 
@@ -63,9 +65,9 @@ public class deformHilux : MonoBehaviour
             // other objects sharing the asset.
             mesh = collision.contacts[0].thisCollider.GetComponent<MeshFilter>().mesh;
             deformobj = collision.contacts[0].thisCollider.transform;
-            // The rest shape is re-read on every hit. Bounce-back and maxDeform therefore measure
-            // from the shape just before this hit, not from the imported mesh.
-            permaVerts = mesh.vertices;
+            // Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+            // whole dent and the part springs back to it whatever hits come later.
+            if (!restShapes.TryGetValue(mesh, out permaVerts)) restShapes[mesh] = permaVerts = mesh.vertices;
 
             if (onCollision == true && collision.relativeVelocity.magnitude >= minForce)
             {
@@ -260,20 +262,26 @@ public class deformHilux : MonoBehaviour
         if (!sleep && bounceBackSpeed > 0)
         {
             // Stays asleep unless at least one vertex is still at least bounceBackSleepCap from
-            // rest. Only the mesh from the latest hit eases back.
+            // rest.
             sleep = true;
-            Vector3[] verts = mesh.vertices;
-            for (int i = 0; i < verts.Length; i++)
+            // Every part dented so far springs back toward its own rest shape.
+            foreach (var part in restShapes)
             {
-                // Each frame moves a vertex a fraction deltaTime × speed of its remaining gap. At
-                // speed 2 and 60 fps, that is 1/30 of the gap per frame.
-                verts[i] += (permaVerts[i] - verts[i]) * (Time.deltaTime * bounceBackSpeed);
-                if ((permaVerts[i] - verts[i]).magnitude >= bounceBackSleepCap)
-                    sleep = false;
+                mesh = part.Key;
+                permaVerts = part.Value;
+                Vector3[] verts = mesh.vertices;
+                for (int i = 0; i < verts.Length; i++)
+                {
+                    // Each frame moves a vertex a fraction deltaTime × speed of its remaining gap. At
+                    // speed 2 and 60 fps, that is 1/30 of the gap per frame.
+                    verts[i] += (permaVerts[i] - verts[i]) * (Time.deltaTime * bounceBackSpeed);
+                    if ((permaVerts[i] - verts[i]).magnitude >= bounceBackSleepCap)
+                        sleep = false;
+                }
+                mesh.vertices = verts;
+                mesh.RecalculateNormals();
+                mesh.RecalculateBounds();
             }
-            mesh.vertices = verts;
-            mesh.RecalculateNormals();
-            mesh.RecalculateBounds();
         }
     }       
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 [System.Serializable]
 public class deformLada : MonoBehaviour { 
@@ -25,6 +26,7 @@ private Transform meshCar;
 private Mesh mesh;
 private Transform deformobj;
 private Vector3[] permaVerts;
+private Dictionary<Mesh, Vector3[]> restShapes = new Dictionary<Mesh, Vector3[]>();
 private bool sleep = true;
 private HingeJoint hj;
 private Transform fdoor_left;
@@ -57,9 +59,9 @@ void OnCollisionEnter (Collision collision) {
 		// shared asset or other cars using it.
 		mesh = collision.contacts[0].thisCollider.transform.GetComponent<MeshFilter>().mesh;
 		deformobj = collision.contacts[0].thisCollider.transform;
-		// permaVerts is reset to the mesh's current shape on every hit, so bounce-back and
-		// maxDeform only return toward the shape before this collision, not the undented mesh.
-		permaVerts = mesh.vertices;
+		// Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+		// whole dent and the part springs back to it whatever hits come later.
+		if (!restShapes.TryGetValue(mesh, out permaVerts)) restShapes[mesh] = permaVerts = mesh.vertices;
         if (onCollision) {
             if (collision.relativeVelocity.magnitude >= minForce) {          
                 sleep = false;
@@ -84,7 +86,7 @@ void OnCollisionEnter (Collision collision) {
                             verts[p] += vec * (deformRadius - (point-verts[p]).magnitude)/deformRadius * multiplier;
                             if (maxDeform>0) {
                                 if ((verts[p] - permaVerts[p]).magnitude > maxDeform) {
-                                    // Clamps the total offset from the pre-hit shape to maxDeform
+                                    // Clamps the total offset from the rest shape to maxDeform
                                     // while keeping its direction.
                                     verts[p] = permaVerts[p] + (verts[p]-permaVerts[p]).normalized * maxDeform;
                                 }
@@ -251,19 +253,24 @@ void Update () {
     if (sleep) return;
     if (bounceBackSpeed>0) {
         sleep = true;
-        Vector3[] verts = mesh.vertices;
+        // Every part dented so far springs back toward its own rest shape.
+        foreach (var part in restShapes) {
+            mesh = part.Key;
+            permaVerts = part.Value;
+            Vector3[] verts = mesh.vertices;
         
-        for (int p=0; p != verts.Length;p++) {
-            // Each frame closes the fraction deltaTime * bounceBackSpeed of the remaining gap.
-            // Example: at 60 fps and speed 6, a 0.1 gap shrinks by 0.01. A fraction of 1 or more
-            // overshoots.
-            verts[p] = verts[p] + (permaVerts[p]-verts[p]) * (Time.deltaTime * bounceBackSpeed);  
-            if ((permaVerts[p]-verts[p]).magnitude>=bounceBackSleepCap) sleep = false; 
-        }
+            for (int p=0; p != verts.Length;p++) {
+                // Each frame closes the fraction deltaTime * bounceBackSpeed of the remaining gap.
+                // Example: at 60 fps and speed 6, a 0.1 gap shrinks by 0.01. A fraction of 1 or more
+                // overshoots.
+                verts[p] = verts[p] + (permaVerts[p]-verts[p]) * (Time.deltaTime * bounceBackSpeed);  
+                if ((permaVerts[p]-verts[p]).magnitude>=bounceBackSleepCap) sleep = false; 
+            }
          
-        mesh.vertices = verts;
-        mesh.RecalculateNormals();
-        mesh.RecalculateBounds();
+            mesh.vertices = verts;
+            mesh.RecalculateNormals();
+            mesh.RecalculateBounds();
+        }
     }
 }
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 [System.Serializable]
 public class deformLand : MonoBehaviour {
@@ -21,6 +22,7 @@ public class deformLand : MonoBehaviour {
 	private Mesh mesh;
 	private Transform deformobj;
 	private Vector3[] permaVerts;
+	private Dictionary<Mesh, Vector3[]> restShapes = new Dictionary<Mesh, Vector3[]>();
 	private bool sleep = true;
 	
 	private HingeJoint hj;
@@ -58,7 +60,9 @@ public class deformLand : MonoBehaviour {
 			// shared mesh asset and other cars untouched.
 			mesh = collision.contacts[0].thisCollider.GetComponent<MeshFilter>().mesh;
 			deformobj = collision.contacts[0].thisCollider.transform;
-			permaVerts = mesh.vertices;
+			// Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+			// whole dent and the part springs back to it whatever hits come later.
+			if (!restShapes.TryGetValue(mesh, out permaVerts)) restShapes[mesh] = permaVerts = mesh.vertices;
 		
 			if(onCollision)
 			if (collision.relativeVelocity.magnitude >= minForce){
@@ -81,8 +85,7 @@ public class deformLand : MonoBehaviour {
 							// * 0.1 = 0.5.
 							verts[i] += (vec*(deformRadius-(point-verts[i]).magnitude)/deformRadius)*multiplier;
 							// A maxDeform of 0 disables the cap. Otherwise each vertex is pulled
-							// back onto a sphere of radius maxDeform around its position from
-							// before this hit.
+							// back onto a sphere of radius maxDeform around its rest position.
 							if (maxDeform > 0)
 							if ((verts[i]-permaVerts[i]).magnitude > maxDeform )
 							verts[i] = permaVerts[i]+((verts[i]-permaVerts[i]).normalized*maxDeform);
@@ -292,15 +295,20 @@ public class deformLand : MonoBehaviour {
 		// bounceBackSleepCap.
 		if (sleep == false && bounceBackSpeed > 0f){
 			sleep=true;
-			var verts = mesh.vertices;
-			for(int i=0;i<verts.Length;i++){
-				verts[i] += (permaVerts[i]-verts[i])*(Time.deltaTime*bounceBackSpeed);
-				if ((permaVerts[i]-verts[i]).magnitude >= bounceBackSleepCap)
-				sleep=false;
+			// Every part dented so far springs back toward its own rest shape.
+			foreach (var part in restShapes) {
+				mesh = part.Key;
+				permaVerts = part.Value;
+				var verts = mesh.vertices;
+				for(int i=0;i<verts.Length;i++){
+					verts[i] += (permaVerts[i]-verts[i])*(Time.deltaTime*bounceBackSpeed);
+					if ((permaVerts[i]-verts[i]).magnitude >= bounceBackSleepCap)
+					sleep=false;
+				}
+				mesh.vertices = verts;
+				mesh.RecalculateNormals();
+				mesh.RecalculateBounds();
 			}
-			mesh.vertices = verts;
-			mesh.RecalculateNormals();
-			mesh.RecalculateBounds();
 		}
 	}
 	

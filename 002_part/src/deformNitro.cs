@@ -41,16 +41,16 @@ public class deformNitro : UnityEngine.MonoBehaviour
     private UnityEngine.Vector3 vec;
 
     /// <summary>
-    /// This is the mesh of the collider hit most recently. Update restores only this one, so a part
-    /// dented earlier stops springing back once another part is hit.
+    /// This is the mesh of the collider hit most recently, or of the part Update is restoring.
     /// </summary>
     private UnityEngine.Mesh mesh;
     private UnityEngine.Transform deformobj;
     /// <summary>
-    /// These are vertex positions read just before the dent is applied. Bounce-back moves toward
+    /// These are that mesh's rest positions, read before its first dent. Bounce-back moves toward
     /// them, and maxDeform measures from them.
     /// </summary>
     private UnityEngine.Vector3[] permaVerts;
+    private System.Collections.Generic.Dictionary<UnityEngine.Mesh, UnityEngine.Vector3[]> restShapes = new System.Collections.Generic.Dictionary<UnityEngine.Mesh, UnityEngine.Vector3[]>();
 
     /// <summary>
     /// True while there is nothing to restore. A dent clears it, and Update sets it again once
@@ -97,7 +97,9 @@ public class deformNitro : UnityEngine.MonoBehaviour
             // change the shared asset or other cars.
             this.mesh = ((UnityEngine.Component)collision.contacts[0].thisCollider).GetComponent<UnityEngine.MeshFilter>().mesh;
             this.deformobj = ((UnityEngine.Component)collision.contacts[0].thisCollider).transform;
-            this.permaVerts = this.mesh.vertices;
+            // Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+            // whole dent and the part springs back to it whatever hits come later.
+            if (!this.restShapes.TryGetValue(this.mesh, out this.permaVerts)) this.restShapes[this.mesh] = this.permaVerts = this.mesh.vertices;
             if (this.onCollision)
             {
                 // The threshold is compared with the relative speed of the two bodies, so minForce
@@ -281,25 +283,31 @@ public class deformNitro : UnityEngine.MonoBehaviour
             if (!((double)this.bounceBackSpeed <= 0))
             {
                 this.sleep = true;
-                UnityEngine.Vector3[] verts = this.mesh.vertices;
-                int i = 0;
-                while (i < verts.Length)
+                // Every part dented so far springs back toward its own rest shape.
+                foreach (var part in this.restShapes)
                 {
-                    // Each frame closes the fraction deltaTime * bounceBackSpeed of the remaining
-                    // gap, an exponential approach. At speed 0.1 and 0.02 s frames that is 0.2%
-                    // per frame. A product of 1 snaps to rest, and above 1 overshoots.
-                    verts[i] += (this.permaVerts[i] - verts[i]) * (UnityEngine.Time.deltaTime * this.bounceBackSpeed);
-                    // Any vertex still at least bounceBackSleepCap away keeps Update working next
-                    // frame.
-                    if (!((double)(this.permaVerts[i] - verts[i]).magnitude < (double)this.bounceBackSleepCap))
+                    this.mesh = part.Key;
+                    this.permaVerts = part.Value;
+                    UnityEngine.Vector3[] verts = this.mesh.vertices;
+                    int i = 0;
+                    while (i < verts.Length)
                     {
-                        this.sleep = false;
+                        // Each frame closes the fraction deltaTime * bounceBackSpeed of the remaining
+                        // gap, an exponential approach. At speed 0.1 and 0.02 s frames that is 0.2%
+                        // per frame. A product of 1 snaps to rest, and above 1 overshoots.
+                        verts[i] += (this.permaVerts[i] - verts[i]) * (UnityEngine.Time.deltaTime * this.bounceBackSpeed);
+                        // Any vertex still at least bounceBackSleepCap away keeps Update working next
+                        // frame.
+                        if (!((double)(this.permaVerts[i] - verts[i]).magnitude < (double)this.bounceBackSleepCap))
+                        {
+                            this.sleep = false;
+                        }
+                        i++;
                     }
-                    i++;
+                    this.mesh.vertices = verts;
+                    this.mesh.RecalculateNormals();
+                    this.mesh.RecalculateBounds();
                 }
-                this.mesh.vertices = verts;
-                this.mesh.RecalculateNormals();
-                this.mesh.RecalculateBounds();
             }
         }
     }

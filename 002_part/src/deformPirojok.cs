@@ -41,15 +41,16 @@ public class deformPirojok : UnityEngine.MonoBehaviour
     private UnityEngine.Vector3 vec;
 
     /// <summary>
-    /// This is the mesh of the collider hit most recently. Only this mesh is restored in Update.
+    /// This is the mesh of the collider hit most recently, or of the part Update is restoring.
     /// </summary>
     private UnityEngine.Mesh mesh;
     private UnityEngine.Transform deformobj;
     /// <summary>
-    /// These are positions read before each dent, used as the bounce-back target and the base for
-    /// maxDeform.
+    /// These are that mesh's rest positions, read before its first dent, used as the bounce-back
+    /// target and the base for maxDeform.
     /// </summary>
     private UnityEngine.Vector3[] permaVerts;
+    private System.Collections.Generic.Dictionary<UnityEngine.Mesh, UnityEngine.Vector3[]> restShapes = new System.Collections.Generic.Dictionary<UnityEngine.Mesh, UnityEngine.Vector3[]>();
 
     /// <summary>
     /// True when nothing needs restoring. A dent clears it, and Update sets it again once every
@@ -91,7 +92,9 @@ public class deformPirojok : UnityEngine.MonoBehaviour
             // untouched.
             this.mesh = ((UnityEngine.Component)collision.contacts[0].thisCollider).GetComponent<UnityEngine.MeshFilter>().mesh;
             this.deformobj = ((UnityEngine.Component)collision.contacts[0].thisCollider).transform;
-            this.permaVerts = this.mesh.vertices;
+            // Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+            // whole dent and the part springs back to it whatever hits come later.
+            if (!this.restShapes.TryGetValue(this.mesh, out this.permaVerts)) this.restShapes[this.mesh] = this.permaVerts = this.mesh.vertices;
             if (this.onCollision)
             {
                 // The threshold is compared with relative speed, not force.
@@ -248,22 +251,28 @@ public class deformPirojok : UnityEngine.MonoBehaviour
             if (!((double)this.bounceBackSpeed <= 0))
             {
                 this.sleep = true;
-                UnityEngine.Vector3[] verts = this.mesh.vertices;
-                int i = 0;
-                while (i < verts.Length)
+                // Every part dented so far springs back toward its own rest shape.
+                foreach (var part in this.restShapes)
                 {
-                    // Closes the fraction deltaTime * bounceBackSpeed of the gap each frame, 0.2%
-                    // at speed 0.1 with 0.02 s frames. A product of 1 or more snaps or overshoots.
-                    verts[i] += (this.permaVerts[i] - verts[i]) * (UnityEngine.Time.deltaTime * this.bounceBackSpeed);
-                    if (!((double)(this.permaVerts[i] - verts[i]).magnitude < (double)this.bounceBackSleepCap))
+                    this.mesh = part.Key;
+                    this.permaVerts = part.Value;
+                    UnityEngine.Vector3[] verts = this.mesh.vertices;
+                    int i = 0;
+                    while (i < verts.Length)
                     {
-                        this.sleep = false;
+                        // Closes the fraction deltaTime * bounceBackSpeed of the gap each frame, 0.2%
+                        // at speed 0.1 with 0.02 s frames. A product of 1 or more snaps or overshoots.
+                        verts[i] += (this.permaVerts[i] - verts[i]) * (UnityEngine.Time.deltaTime * this.bounceBackSpeed);
+                        if (!((double)(this.permaVerts[i] - verts[i]).magnitude < (double)this.bounceBackSleepCap))
+                        {
+                            this.sleep = false;
+                        }
+                        i++;
                     }
-                    i++;
+                    this.mesh.vertices = verts;
+                    this.mesh.RecalculateNormals();
+                    this.mesh.RecalculateBounds();
                 }
-                this.mesh.vertices = verts;
-                this.mesh.RecalculateNormals();
-                this.mesh.RecalculateBounds();
             }
         }
     }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 /// <summary>
 /// Dents the struck part's mesh around the contact points and detaches doors and two other parts
 /// onto breakable hinges. Dents can spring back in Update.
@@ -22,6 +23,7 @@ public class deformRam : MonoBehaviour {
 	private Mesh mesh;
 	private Transform deformobj;
 	private Vector3[]  permaVerts;
+	private Dictionary<Mesh, Vector3[]> restShapes = new Dictionary<Mesh, Vector3[]>();
 	private bool sleep= true;
 	private HingeJoint hj;
 	private Transform fdoor_left;
@@ -52,9 +54,9 @@ public class deformRam : MonoBehaviour {
 			// objects sharing the asset.
 			mesh = collision.contacts[0].thisCollider.GetComponent<MeshFilter>().mesh;
 			deformobj = collision.contacts[0].thisCollider.transform;
-			// The rest shape is re-taken on every hit, so spring-back and maxDeform both measure
-			// from the shape before this hit, not the first one.
-			permaVerts = mesh.vertices;
+			// Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+			// whole dent and the part springs back to it whatever hits come later.
+			if (!restShapes.TryGetValue(mesh, out permaVerts)) restShapes[mesh] = permaVerts = mesh.vertices;
 			if (onCollision)
 			if (!(collision.relativeVelocity.magnitude < minForce)) {
 				sleep = false;
@@ -237,16 +239,21 @@ public class deformRam : MonoBehaviour {
 		// sleeps once every vertex is within bounceBackSleepCap.
 		if (!sleep && !(bounceBackSpeed <= 0)) {
 			sleep = true;
-			Vector3[]  verts = mesh.vertices;
-			for (int i = 0, count = verts.Length; i< count; i++) {
-				ref Vector3 p = ref verts[i];
-				p = verts[i] + ((permaVerts[i] - verts[i])* (Time.deltaTime* bounceBackSpeed));
-				if (!((permaVerts[i] - verts[i]).magnitude < bounceBackSleepCap))
-						sleep = false;
-					}
-			mesh.vertices = verts;
-			mesh.RecalculateNormals();
-			mesh.RecalculateBounds();
+			// Every part dented so far springs back toward its own rest shape.
+			foreach (var part in restShapes) {
+				mesh = part.Key;
+				permaVerts = part.Value;
+				Vector3[]  verts = mesh.vertices;
+				for (int i = 0, count = verts.Length; i< count; i++) {
+					ref Vector3 p = ref verts[i];
+					p = verts[i] + ((permaVerts[i] - verts[i])* (Time.deltaTime* bounceBackSpeed));
+					if (!((permaVerts[i] - verts[i]).magnitude < bounceBackSleepCap))
+							sleep = false;
+						}
+				mesh.vertices = verts;
+				mesh.RecalculateNormals();
+				mesh.RecalculateBounds();
+			}
 		}
 	}
 	public virtual float UsedMass ( Collision collision  ){

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -41,6 +42,7 @@ public class deformniva : MonoBehaviour
 	private Transform deformobj;
 
 	private Vector3[] permaVerts;
+	private Dictionary<Mesh, Vector3[]> restShapes = new Dictionary<Mesh, Vector3[]>();
 
 	private bool sleep = true;
 
@@ -86,9 +88,9 @@ public class deformniva : MonoBehaviour
 		{
 			mesh = collision.contacts[0].thisCollider.GetComponent<MeshFilter>().mesh;
 			deformobj = collision.contacts[0].thisCollider.transform;
-			// The rest shape is reset to the already dented vertices on every hit, so bounce-back
-			// only undoes the latest hit and maxDeform limits each hit, not the total.
-			permaVerts = mesh.vertices;
+			// Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
+			// whole dent and the part springs back to it whatever hits come later.
+			if (!restShapes.TryGetValue(mesh, out permaVerts)) restShapes[mesh] = permaVerts = mesh.vertices;
 			Vector3[] array;
 			int i;
 			if (onCollision)
@@ -108,7 +110,7 @@ public class deformniva : MonoBehaviour
 						while (num < length)
 						{
 							point = tf.MultiplyPoint(contacts[num].point);
-							// The push scales with the smaller mass, e.g. relative speed 10 and
+							// The push scales with the larger mass, e.g. relative speed 10 and
 							// mass 2 give a world push of length 20.
 							vec = tf.MultiplyVector(collision.relativeVelocity * UsedMass(collision));
 							if (!((point - array[i]).magnitude >= deformRadius))
@@ -238,26 +240,32 @@ public class deformniva : MonoBehaviour
 		if (!(bounceBackSpeed <= 0f))
 		{
 			sleep = true;
-			Vector3[] array = mesh.vertices;
-			for (int i = 0; i < array.Length; i++)
+			// Every part dented so far springs back toward its own rest shape.
+			foreach (var part in restShapes)
 			{
-				// Each frame closes a deltaTime * speed share of the gap; at 60 fps and speed 3
-				// that is 5% per frame.
-				array[i] = array[i] + (permaVerts[i] - array[i]) * (Time.deltaTime * bounceBackSpeed);
-				// Sleep resumes only when every vertex is within the cap.
-				if (!((permaVerts[i] - array[i]).magnitude < bounceBackSleepCap))
+				mesh = part.Key;
+				permaVerts = part.Value;
+				Vector3[] array = mesh.vertices;
+				for (int i = 0; i < array.Length; i++)
 				{
-					sleep = false;
+					// Each frame closes a deltaTime * speed share of the gap; at 60 fps and speed 3
+					// that is 5% per frame.
+					array[i] = array[i] + (permaVerts[i] - array[i]) * (Time.deltaTime * bounceBackSpeed);
+					// Sleep resumes only when every vertex is within the cap.
+					if (!((permaVerts[i] - array[i]).magnitude < bounceBackSleepCap))
+					{
+						sleep = false;
+					}
 				}
+				mesh.vertices = array;
+				mesh.RecalculateNormals();
+				mesh.RecalculateBounds();
 			}
-			mesh.vertices = array;
-			mesh.RecalculateNormals();
-			mesh.RecalculateBounds();
 		}
 	}
 
 	/// <summary>
-	/// Uses the smaller of the two masses, the only one present if one body lacks a Rigidbody, or 1
+	/// Uses the larger of the two masses, the only one present if one body lacks a Rigidbody, or 1
 	/// if neither has one.
 	/// </summary>
 	public virtual float UsedMass(Collision collision)

@@ -26,8 +26,8 @@ public class helper : MonoBehaviour
 		SystemLanguage systemLanguage = Application.systemLanguage;
 		if (systemLanguage == SystemLanguage.Russian)
 		{
-			left_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Нажмите на правую ", Environment.NewLine), " половину экрана "), Environment.NewLine), " для ускорения.");
-			right_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Нажмите на левую часть ", Environment.NewLine), " экрана для торможения "), Environment.NewLine), " и движения назад.");
+			left_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Нажмите на левую ", Environment.NewLine), " половину экрана "), Environment.NewLine), " для ускорения.");
+			right_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Нажмите на правую часть ", Environment.NewLine), " экрана для торможения "), Environment.NewLine), " и движения назад.");
 		}
 		if (systemLanguage == SystemLanguage.French)
 		{

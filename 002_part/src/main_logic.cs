@@ -1227,12 +1227,12 @@ public class main_logic : MonoBehaviour
 			for ( int des = 0; des < 20; des++ )
 			{
 				print( ( Application.loadedLevelName + " and " + "desert" + ( des + 1 ).ToString() ) );
-				// City levels "desert1" to "desert20" overwrite their coin key with this run's
-				// count instead of adding to it. The key index is again one less than the name.
+				// City levels "desert1" to "desert20" add this run's coins to their coin key. The
+				// key index is again one less than the name.
 				if ( Application.loadedLevelName == ( "desert" + ( des + 1 ) ) )
 				{
 					print( "CODE ENABLE" );
-					PlayerPrefs.SetInt( ( "desert" + des.ToString() + "coins_desert" ), level_coins );
+					PlayerPrefs.SetInt( ( "desert" + des.ToString() + "coins_desert" ), ( PlayerPrefs.GetInt( "desert" + des.ToString() + "coins_desert" ) + level_coins ) );
 					PlayerPrefs.SetInt( ( "desert" + ( des + 1 ).ToString() ), 1 );
 				}
 			}

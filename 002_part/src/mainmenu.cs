@@ -194,7 +194,7 @@ public class mainmenu : MonoBehaviour {
 		if(Application.isEditor){
 			
 			PlayerPrefs.SetInt("City",1);
-			for(int g=0;g<19;g++)PlayerPrefs.SetInt("level"+g,1);
+			for(int g=0;g<20;g++)PlayerPrefs.SetInt("level"+g,1);
 			for(int g=0;g<levels_city.Length;g++)PlayerPrefs.SetInt("desert"+(g+1),1);
 		}
 		// The camera's starting pose is stored here so CloseAutomat can put it back after
@@ -548,7 +548,7 @@ public class mainmenu : MonoBehaviour {
 		if(PlayerPrefs.HasKey("day_reward")){
 			day_reward = PlayerPrefs.GetInt("day_reward");
 			year_reward = PlayerPrefs.GetInt("year_reward");
-			if(System.DateTime.Today.DayOfYear > day_reward){
+			if(System.DateTime.Today.DayOfYear > day_reward && System.DateTime.Today.Year == year_reward){
 				time_reward = System.DateTime.Today.DayOfYear - day_reward;
 				state = "day_reward";
 				PlayerPrefs.SetInt("day_reward",System.DateTime.Today.DayOfYear);
