@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Boo.Lang.Runtime;
 using System;
 
 [Serializable]
@@ -74,7 +73,7 @@ public class GUICorrection : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator Anim ()
 	{
-		print (RuntimeServices.op_Addition (gameObject.name, " coroytine"));
+		print (gameObject.name + " coroytine");
 		if (right_left == true) {
 			int i = 0;
 			while (i < 25) {
@@ -146,7 +145,7 @@ public class GUICorrection : MonoBehaviour
 		if (need_root_sound)
 			aud.PlayOneShot (sound_for_play);
 		
-		print (RuntimeServices.op_Addition ("END COROYT", gameObject.name));
+		print ("END COROYT" + gameObject.name);
 	}
 	
 	public virtual void AnimBack ()

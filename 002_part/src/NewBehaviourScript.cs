@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 using System;
 
 [Serializable]
@@ -41,7 +40,7 @@ public class NewBehaviourScript : MonoBehaviour
 		// Interval ended - update GUI text and start new interval
 		if (!(timeleft > 0)) {
 			// display two fractional digits (f2 format)
-			GetComponent<GUIText> ().text = RuntimeServices.op_Addition (string.Empty, (accum / frames).ToString ("f2"));
+			GetComponent<GUIText> ().text = (accum / frames).ToString ("f2");
 			timeleft = updateInterval;
 			accum = 0.0f;
 			frames = 0;

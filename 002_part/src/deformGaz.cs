@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class deformGaz : MonoBehaviour
@@ -202,7 +201,7 @@ public class deformGaz : MonoBehaviour
 					Vector3[] vertices = mesh.vertices;
 					tf = deformobj.worldToLocalMatrix;
 					int num = 0;
-					int num2 = Extensions.get_length(vertices) - 1;
+					int num2 = vertices.Length - 1;
 					// An empty vertex array skips the loop. The break on num == num2 ends it after
 					// the last vertex.
 					if (num <= num2)
@@ -484,7 +483,7 @@ public class deformGaz : MonoBehaviour
 				permaVerts = part.Value;
 				Vector3[] vertices = mesh.vertices;
 				int num = 0;
-				int num2 = Extensions.get_length(vertices) - 1;
+				int num2 = vertices.Length - 1;
 				if (num <= num2)
 				{
 					while (true)

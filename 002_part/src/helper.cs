@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -21,43 +20,43 @@ public class helper : MonoBehaviour
 		help_gui = transform.Find("help_gui").GetComponent<GUITexture>();
 		// English is the default; each language check below replaces both texts, and any other
 		// language keeps English.
-		left_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Tap the left side of ", Environment.NewLine), " the screen for acceleration.");
-		right_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Tap the right part ", Environment.NewLine), " of the screen for "), Environment.NewLine), " slowing down and reversing.");
+		left_text.text = "Tap the left side of " + Environment.NewLine + " the screen for acceleration.";
+		right_text.text = "Tap the right part " + Environment.NewLine + " of the screen for " + Environment.NewLine + " slowing down and reversing.";
 		SystemLanguage systemLanguage = Application.systemLanguage;
 		if (systemLanguage == SystemLanguage.Russian)
 		{
-			left_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Нажмите на левую ", Environment.NewLine), " половину экрана "), Environment.NewLine), " для ускорения.");
-			right_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Нажмите на правую часть ", Environment.NewLine), " экрана для торможения "), Environment.NewLine), " и движения назад.");
+			left_text.text = "Нажмите на левую " + Environment.NewLine + " половину экрана " + Environment.NewLine + " для ускорения.";
+			right_text.text = "Нажмите на правую часть " + Environment.NewLine + " экрана для торможения " + Environment.NewLine + " и движения назад.";
 		}
 		if (systemLanguage == SystemLanguage.French)
 		{
-			left_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Appuyez sur la moitié ", Environment.NewLine), "gauche de l'écran pour accélérer.");
-			right_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Appuyez sur la moitié ", Environment.NewLine), "droite de l'écran pour"), Environment.NewLine), " freiner et reculer.");
+			left_text.text = "Appuyez sur la moitié " + Environment.NewLine + "gauche de l'écran pour accélérer.";
+			right_text.text = "Appuyez sur la moitié " + Environment.NewLine + "droite de l'écran pour" + Environment.NewLine + " freiner et reculer.";
 		}
 		if (systemLanguage == SystemLanguage.German)
 		{
-			left_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Klicken Sie zur ", Environment.NewLine), "Beschleunigung auf die linke "), Environment.NewLine), " Hälfte des Bildschirms.");
-			right_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Klicken Sie, um zu bremsen ", Environment.NewLine), "und rückwärts zu fahren, "), Environment.NewLine), "auf die rechte "), Environment.NewLine), " Hälfte des Bildschirms.");
+			left_text.text = "Klicken Sie zur " + Environment.NewLine + "Beschleunigung auf die linke " + Environment.NewLine + " Hälfte des Bildschirms.";
+			right_text.text = "Klicken Sie, um zu bremsen " + Environment.NewLine + "und rückwärts zu fahren, " + Environment.NewLine + "auf die rechte " + Environment.NewLine + " Hälfte des Bildschirms.";
 		}
 		if (systemLanguage == SystemLanguage.Chinese)
 		{
 			left_text.text = "为了加速按屏幕的左一半";
-			right_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("为了刹车和往回走", Environment.NewLine), "加速按屏幕的友一半");
+			right_text.text = "为了刹车和往回走" + Environment.NewLine + "加速按屏幕的友一半";
 		}
 		if (systemLanguage == SystemLanguage.Italian)
 		{
-			left_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Per accelerare cliccate sulla ", Environment.NewLine), " parte sinistra dello schermo.");
-			right_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Per frenare e tornare indietro ", Environment.NewLine), " cliccate sulla parte "), Environment.NewLine), " destro dello schermo.");
+			left_text.text = "Per accelerare cliccate sulla " + Environment.NewLine + " parte sinistra dello schermo.";
+			right_text.text = "Per frenare e tornare indietro " + Environment.NewLine + " cliccate sulla parte " + Environment.NewLine + " destro dello schermo.";
 		}
 		if (systemLanguage == SystemLanguage.Spanish)
 		{
-			left_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Pulsa sobre la parte ", Environment.NewLine), " izquierda de la pantalla "), Environment.NewLine), " para acelerar.");
-			right_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Pulsa sobre la parte ", Environment.NewLine), " derecha de la pantalla para "), Environment.NewLine), " frenar y marcha atrás.");
+			left_text.text = "Pulsa sobre la parte " + Environment.NewLine + " izquierda de la pantalla " + Environment.NewLine + " para acelerar.";
+			right_text.text = "Pulsa sobre la parte " + Environment.NewLine + " derecha de la pantalla para " + Environment.NewLine + " frenar y marcha atrás.";
 		}
 		if (systemLanguage == SystemLanguage.Portuguese)
 		{
-			left_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Toque no lado esquerdo ", Environment.NewLine), " da tela para acelerar.");
-			right_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Toque no lado direito ", Environment.NewLine), " da tela para desacelerar "), Environment.NewLine), " e dar a marcha ré.");
+			left_text.text = "Toque no lado esquerdo " + Environment.NewLine + " da tela para acelerar.";
+			right_text.text = "Toque no lado direito " + Environment.NewLine + " da tela para desacelerar " + Environment.NewLine + " e dar a marcha ré.";
 		}
 	}
 
