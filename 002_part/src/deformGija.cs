@@ -55,7 +55,7 @@ public class deformGija : MonoBehaviour
             // whole dent and the part springs back to it whatever hits come later.
             if (!this.restShapes.TryGetValue(this.mesh, out this.permaVerts)) this.restShapes[this.mesh] = this.permaVerts = this.mesh.vertices;
             // minForce is compared with relative speed, not with a force.
-            if (this.onCollision && (double)collision.relativeVelocity.magnitude >= (double)this.minForce)
+            if (this.onCollision && collision.relativeVelocity.magnitude >= this.minForce)
             {
                 this.sleep = false;
                 Vector3[] vertices = this.mesh.vertices;
@@ -73,7 +73,7 @@ public class deformGija : MonoBehaviour
                     {
                         this.point = this.tf.MultiplyPoint(contacts[j].point);
                         this.vec = this.tf.MultiplyVector(collision.relativeVelocity * this.UsedMass(collision));
-                        if ((double)Vector3.Distance(this.point, vertices[num]) < (double)this.deformRadius)
+                        if (Vector3.Distance(this.point, vertices[num]) < this.deformRadius)
                         {
                             // With unit scale, 10 units/s along x times a mass of 1200 gives a
                             // push of 12000. A vertex 0.5 from the contact, with deformRadius 1
@@ -82,7 +82,7 @@ public class deformGija : MonoBehaviour
                             vertices[num] += this.vec * (this.deformRadius - Vector3.Distance(this.point, vertices[num])) / this.deformRadius * this.multiplier;
                             // A maxDeform of 0 or less turns the cap off. Otherwise the vertex is
                             // pulled back along its offset to exactly maxDeform from the snapshot.
-                            if ((double)this.maxDeform > 0.0 && (double)Vector3.Distance(vertices[num], this.permaVerts[num]) > (double)this.maxDeform)
+                            if (this.maxDeform > 0 && Vector3.Distance(vertices[num], this.permaVerts[num]) > this.maxDeform)
                             {
                                 vertices[num] = this.permaVerts[num] + (vertices[num] - this.permaVerts[num]).normalized * this.maxDeform;
                             }
@@ -99,7 +99,7 @@ public class deformGija : MonoBehaviour
             // relative speed > 40). A hard enough crash on any collider with a MeshFilter
             // therefore frees every door at once. The flag is cleared first, so each part detaches
             // only once.
-            if (collision.contacts[0].thisCollider.gameObject.name == "fdoor_right" && this.have_joint[0] || this.have_joint[0] && collision.relativeVelocity.magnitude > 40.0)
+            if (collision.contacts[0].thisCollider.gameObject.name == "fdoor_right" && this.have_joint[0] || this.have_joint[0] && collision.relativeVelocity.magnitude > 40)
             {
                 this.have_joint[0] = false;
                 // Unparenting lets the part's new Rigidbody move on its own. The hinge then ties
@@ -125,7 +125,7 @@ public class deformGija : MonoBehaviour
                 this.hj.breakForce = 5000f;
                 this.hj.breakTorque = 5000f;
             }
-            if (collision.contacts[0].thisCollider.gameObject.name == "rdoor_right" && this.have_joint[1] || this.have_joint[1] && collision.relativeVelocity.magnitude > 40.0)
+            if (collision.contacts[0].thisCollider.gameObject.name == "rdoor_right" && this.have_joint[1] || this.have_joint[1] && collision.relativeVelocity.magnitude > 40)
             {
                 this.have_joint[1] = false;
                 this.rdoor_right.parent = null;
@@ -147,7 +147,7 @@ public class deformGija : MonoBehaviour
                 this.hj.breakForce = 5000f;
                 this.hj.breakTorque = 5000f;
             }
-            if (collision.contacts[0].thisCollider.gameObject.name == "fdoor_left" && this.have_joint[2] || this.have_joint[2] && collision.relativeVelocity.magnitude > 40.0)
+            if (collision.contacts[0].thisCollider.gameObject.name == "fdoor_left" && this.have_joint[2] || this.have_joint[2] && collision.relativeVelocity.magnitude > 40)
             {
                 this.have_joint[2] = false;
                 this.fdoor_left.parent = null;
@@ -171,7 +171,7 @@ public class deformGija : MonoBehaviour
                 this.hj.breakForce = 5000f;
                 this.hj.breakTorque = 5000f;
             }
-            if (collision.contacts[0].thisCollider.gameObject.name == "rdoor_left" && this.have_joint[3] || this.have_joint[3] && collision.relativeVelocity.magnitude > 40.0)
+            if (collision.contacts[0].thisCollider.gameObject.name == "rdoor_left" && this.have_joint[3] || this.have_joint[3] && collision.relativeVelocity.magnitude > 40)
             {
                 this.have_joint[3] = false;
                 this.rdoor_left.parent = null;
@@ -245,7 +245,7 @@ public class deformGija : MonoBehaviour
     public virtual void Update()
     {
         // This runs only after a hit clears sleep. A bounceBackSpeed of 0 turns spring-back off.
-        if (!this.sleep && (double)this.bounceBackSpeed > 0.0)
+        if (!this.sleep && this.bounceBackSpeed > 0)
         {
             this.sleep = true;
             // Every part dented so far springs back toward its own rest shape.
@@ -264,7 +264,7 @@ public class deformGija : MonoBehaviour
                     vertices[i] += (this.permaVerts[i] - vertices[i]) * (Time.deltaTime * this.bounceBackSpeed);
                     // Sleep resumes only once every vertex is within bounceBackSleepCap of the
                     // snapshot.
-                    if ((double)Vector3.Distance(this.permaVerts[i], vertices[i]) >= (double)this.bounceBackSleepCap)
+                    if (Vector3.Distance(this.permaVerts[i], vertices[i]) >= this.bounceBackSleepCap)
                     {
                         this.sleep = false;
                     }
@@ -287,7 +287,7 @@ public class deformGija : MonoBehaviour
         {
             if (base.GetComponent<Rigidbody>())
             {
-                if ((double)collision.rigidbody.mass <= (double)base.GetComponent<Rigidbody>().mass)
+                if (collision.rigidbody.mass <= base.GetComponent<Rigidbody>().mass)
                 {
                     result = base.GetComponent<Rigidbody>().mass;
                 }

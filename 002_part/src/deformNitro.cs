@@ -75,7 +75,7 @@ public class deformNitro : UnityEngine.MonoBehaviour
     {
         // Find returns null when no child has that name, and the door lookups below then throw, so
         // the car needs a "MeshCar" child.
-        this.meshCar = ((UnityEngine.Component)this).transform.Find("MeshCar");
+        this.meshCar = this.transform.Find("MeshCar");
         this.fdoor_left = this.meshCar.Find("fdoor_left");
         this.fdoor_right = this.meshCar.Find("fdoor_right");
         this.rdoor_left = this.meshCar.Find("rdoor_left");
@@ -84,19 +84,19 @@ public class deformNitro : UnityEngine.MonoBehaviour
         {
             this.have_joint[i] = true;
         }
-        this.car_colliders = ((UnityEngine.Component)((UnityEngine.Component)this).transform).gameObject.GetComponentsInChildren<UnityEngine.Collider>();
+        this.car_colliders = this.transform.gameObject.GetComponentsInChildren<UnityEngine.Collider>();
     }
 
     public virtual void OnCollisionEnter(UnityEngine.Collision collision)
     {
         // Only colliders that carry a MeshFilter are dented or detached. A hit on any other
         // collider does nothing here.
-        if (((UnityEngine.Component)collision.contacts[0].thisCollider).GetComponent<UnityEngine.MeshFilter>() != (UnityEngine.Object)null)
+        if (collision.contacts[0].thisCollider.GetComponent<UnityEngine.MeshFilter>() != null)
         {
             // Reading MeshFilter.mesh gives this object its own mesh instance, so dents do not
             // change the shared asset or other cars.
-            this.mesh = ((UnityEngine.Component)collision.contacts[0].thisCollider).GetComponent<UnityEngine.MeshFilter>().mesh;
-            this.deformobj = ((UnityEngine.Component)collision.contacts[0].thisCollider).transform;
+            this.mesh = collision.contacts[0].thisCollider.GetComponent<UnityEngine.MeshFilter>().mesh;
+            this.deformobj = collision.contacts[0].thisCollider.transform;
             // Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
             // whole dent and the part springs back to it whatever hits come later.
             if (!this.restShapes.TryGetValue(this.mesh, out this.permaVerts)) this.restShapes[this.mesh] = this.permaVerts = this.mesh.vertices;
@@ -104,7 +104,7 @@ public class deformNitro : UnityEngine.MonoBehaviour
             {
                 // The threshold is compared with the relative speed of the two bodies, so minForce
                 // is in speed units.
-                if (!((double)collision.relativeVelocity.magnitude < (double)this.minForce))
+                if (!(collision.relativeVelocity.magnitude < this.minForce))
                 {
                     this.sleep = false;
                     // Mesh.vertices returns a copy, so edits show only after the array is assigned
@@ -125,9 +125,9 @@ public class deformNitro : UnityEngine.MonoBehaviour
                             this.point = this.tf.MultiplyPoint(contact.point);
                             // The push is relative velocity scaled by the mass from UsedMass, and
                             // it is the same for every contact.
-                            this.vec = this.tf.MultiplyVector((UnityEngine.Vector3)(collision.relativeVelocity * this.UsedMass(collision)));
+                            this.vec = this.tf.MultiplyVector(collision.relativeVelocity * this.UsedMass(collision));
                             // Vertices at or beyond deformRadius from this contact are left alone.
-                            if (!((double)(this.point - workingVerts[i]).magnitude >= (double)this.deformRadius))
+                            if (!((this.point - workingVerts[i]).magnitude >= this.deformRadius))
                             {
                                 // The push falls off linearly, full at the contact and zero at the
                                 // radius edge. Example: speed 10, mass 1, radius 1, vertex 0.25
@@ -135,9 +135,9 @@ public class deformNitro : UnityEngine.MonoBehaviour
                                 // vertex near several contacts is pushed once per contact.
                                 workingVerts[i] = workingVerts[i] + this.vec * (this.deformRadius - (this.point - workingVerts[i]).magnitude) / this.deformRadius * this.multiplier;
                                 // A maxDeform of zero or less means no cap.
-                                if (!((double)this.maxDeform <= 0))
+                                if (!(this.maxDeform <= 0))
                                 {
-                                    if (!((double)(workingVerts[i] - this.permaVerts[i]).magnitude <= (double)this.maxDeform))
+                                    if (!((workingVerts[i] - this.permaVerts[i]).magnitude <= this.maxDeform))
                                     {
                                         // This keeps the direction of the offset but shortens it
                                         // to maxDeform. With maxDeform 0.5, an offset of 0.75
@@ -160,115 +160,115 @@ public class deformNitro : UnityEngine.MonoBehaviour
             // A door comes off when it is the collider hit, or in any hit faster than 40 on a
             // MeshFilter collider, whatever part that hit lands on. The flag is cleared first so
             // the door is never detached twice.
-            if ((((UnityEngine.Object)((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject).name == "fdoor_right" && this.have_joint[0]) || (this.have_joint[0] && !((double)collision.relativeVelocity.magnitude <= 40)))
+            if ((collision.contacts[0].thisCollider.gameObject.name == "fdoor_right" && this.have_joint[0]) || (this.have_joint[0] && !(collision.relativeVelocity.magnitude <= 40)))
             {
                 this.have_joint[0] = false;
-                ((UnityEngine.Component)this.fdoor_right).transform.parent = null;
-                ((UnityEngine.Component)this.fdoor_right).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
-                ((UnityEngine.Component)this.fdoor_right).gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
+                this.fdoor_right.transform.parent = null;
+                this.fdoor_right.gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
+                this.fdoor_right.gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
                 // Unparenting and adding a Rigidbody let the door move on its own. The hinge ties
                 // it back to the car's Rigidbody about the door's local Z axis.
-                this.hj = ((UnityEngine.Component)this.fdoor_right).gameObject.GetComponent<UnityEngine.HingeJoint>();
-                ((UnityEngine.Joint)this.hj).connectedBody = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
-                ((UnityEngine.Joint)this.hj).anchor = new UnityEngine.Vector3(-0.09f, -1.19f, -0.51f);
-                ((UnityEngine.Joint)this.hj).autoConfigureConnectedAnchor = true;
-                ((UnityEngine.Joint)this.hj).connectedAnchor = new UnityEngine.Vector3(-1.57f, -0.1f, 1.95f);
-                ((UnityEngine.Joint)this.hj).axis = new UnityEngine.Vector3(0f, 0f, 1f);
+                this.hj = this.fdoor_right.gameObject.GetComponent<UnityEngine.HingeJoint>();
+                this.hj.connectedBody = this.GetComponent<UnityEngine.Rigidbody>();
+                this.hj.anchor = new UnityEngine.Vector3(-0.09f, -1.19f, -0.51f);
+                this.hj.autoConfigureConnectedAnchor = true;
+                this.hj.connectedAnchor = new UnityEngine.Vector3(-1.57f, -0.1f, 1.95f);
+                this.hj.axis = new UnityEngine.Vector3(0f, 0f, 1f);
                 // JointLimits is a struct, so each bound is set on a copy and assigned back. Right
                 // doors swing 0 to 90 degrees and left doors -90 to 0. Past 5000 force or torque
                 // the joint breaks and the part falls free.
                 this.hj.useLimits = true;
                 {UnityEngine.JointLimits limits = this.hj.limits; limits.min = 0; this.hj.limits = limits;}{UnityEngine.JointLimits limits = this.hj.limits; limits.max = 90; this.hj.limits = limits;}
-                ((UnityEngine.Joint)this.hj).breakForce = 5000f;
-                ((UnityEngine.Joint)this.hj).breakTorque = 5000f;
+                this.hj.breakForce = 5000f;
+                this.hj.breakTorque = 5000f;
             }
-            if ((((UnityEngine.Object)((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject).name == "rdoor_right" && this.have_joint[1]) || (this.have_joint[1] && !((double)collision.relativeVelocity.magnitude <= 40)))
+            if ((collision.contacts[0].thisCollider.gameObject.name == "rdoor_right" && this.have_joint[1]) || (this.have_joint[1] && !(collision.relativeVelocity.magnitude <= 40)))
             {
                 this.have_joint[1] = false;
-                ((UnityEngine.Component)this.rdoor_right).transform.parent = null;
-                ((UnityEngine.Component)this.rdoor_right).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
-                ((UnityEngine.Component)this.rdoor_right).gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
-                this.hj = ((UnityEngine.Component)this.rdoor_right).gameObject.GetComponent<UnityEngine.HingeJoint>();
-                ((UnityEngine.Joint)this.hj).connectedBody = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
-                ((UnityEngine.Joint)this.hj).anchor = new UnityEngine.Vector3(-0.16f, -1.45f, -0.98f);
-                ((UnityEngine.Joint)this.hj).autoConfigureConnectedAnchor = true;
-                ((UnityEngine.Joint)this.hj).connectedAnchor = new UnityEngine.Vector3(-1.57f, 0.03f, -0.14f);
-                ((UnityEngine.Joint)this.hj).axis = new UnityEngine.Vector3(0f, 0f, 1f);
+                this.rdoor_right.transform.parent = null;
+                this.rdoor_right.gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
+                this.rdoor_right.gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
+                this.hj = this.rdoor_right.gameObject.GetComponent<UnityEngine.HingeJoint>();
+                this.hj.connectedBody = this.GetComponent<UnityEngine.Rigidbody>();
+                this.hj.anchor = new UnityEngine.Vector3(-0.16f, -1.45f, -0.98f);
+                this.hj.autoConfigureConnectedAnchor = true;
+                this.hj.connectedAnchor = new UnityEngine.Vector3(-1.57f, 0.03f, -0.14f);
+                this.hj.axis = new UnityEngine.Vector3(0f, 0f, 1f);
                 this.hj.useLimits = true;
                 {UnityEngine.JointLimits limits = this.hj.limits; limits.min = 0; this.hj.limits = limits;}{UnityEngine.JointLimits limits = this.hj.limits; limits.max = 90; this.hj.limits = limits;}
-                ((UnityEngine.Joint)this.hj).breakForce = 5000f;
-                ((UnityEngine.Joint)this.hj).breakTorque = 5000f;
+                this.hj.breakForce = 5000f;
+                this.hj.breakTorque = 5000f;
             }
-            if ((((UnityEngine.Object)((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject).name == "fdoor_left" && this.have_joint[2]) || (this.have_joint[2] && !((double)collision.relativeVelocity.magnitude <= 40)))
+            if ((collision.contacts[0].thisCollider.gameObject.name == "fdoor_left" && this.have_joint[2]) || (this.have_joint[2] && !(collision.relativeVelocity.magnitude <= 40)))
             {
                 this.have_joint[2] = false;
-                ((UnityEngine.Component)this.fdoor_left).transform.parent = null;
-                ((UnityEngine.Component)this.fdoor_left).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
-                ((UnityEngine.Component)this.fdoor_left).gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
-                this.hj = ((UnityEngine.Component)this.fdoor_left).gameObject.GetComponent<UnityEngine.HingeJoint>();
-                ((UnityEngine.Joint)this.hj).connectedBody = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
-                ((UnityEngine.Joint)this.hj).anchor = new UnityEngine.Vector3(0.11f, -1.17f, -0.42f);
-                ((UnityEngine.Joint)this.hj).autoConfigureConnectedAnchor = true;
-                ((UnityEngine.Joint)this.hj).connectedAnchor = new UnityEngine.Vector3(1.47f, 0f, 1.93f);
-                ((UnityEngine.Joint)this.hj).axis = new UnityEngine.Vector3(0f, 0f, 1f);
+                this.fdoor_left.transform.parent = null;
+                this.fdoor_left.gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
+                this.fdoor_left.gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
+                this.hj = this.fdoor_left.gameObject.GetComponent<UnityEngine.HingeJoint>();
+                this.hj.connectedBody = this.GetComponent<UnityEngine.Rigidbody>();
+                this.hj.anchor = new UnityEngine.Vector3(0.11f, -1.17f, -0.42f);
+                this.hj.autoConfigureConnectedAnchor = true;
+                this.hj.connectedAnchor = new UnityEngine.Vector3(1.47f, 0f, 1.93f);
+                this.hj.axis = new UnityEngine.Vector3(0f, 0f, 1f);
                 this.hj.useLimits = true;
                 {UnityEngine.JointLimits limits = this.hj.limits; limits.min = -90; this.hj.limits = limits;}{UnityEngine.JointLimits limits = this.hj.limits; limits.max = 0; this.hj.limits = limits;}
-                ((UnityEngine.Joint)this.hj).breakForce = 5000f;
-                ((UnityEngine.Joint)this.hj).breakTorque = 5000f;
+                this.hj.breakForce = 5000f;
+                this.hj.breakTorque = 5000f;
             }
-            if ((((UnityEngine.Object)((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject).name == "rdoor_left" && this.have_joint[3]) || (this.have_joint[3] && !((double)collision.relativeVelocity.magnitude <= 40)))
+            if ((collision.contacts[0].thisCollider.gameObject.name == "rdoor_left" && this.have_joint[3]) || (this.have_joint[3] && !(collision.relativeVelocity.magnitude <= 40)))
             {
                 this.have_joint[3] = false;
-                ((UnityEngine.Component)this.rdoor_left).transform.parent = null;
-                ((UnityEngine.Component)this.rdoor_left).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
-                ((UnityEngine.Component)this.rdoor_left).gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
-                this.hj = ((UnityEngine.Component)this.rdoor_left).gameObject.GetComponent<UnityEngine.HingeJoint>();
-                ((UnityEngine.Joint)this.hj).connectedBody = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
-                ((UnityEngine.Joint)this.hj).anchor = new UnityEngine.Vector3(0.15f, -1.44f, -0.88f);
-                ((UnityEngine.Joint)this.hj).autoConfigureConnectedAnchor = true;
-                ((UnityEngine.Joint)this.hj).connectedAnchor = new UnityEngine.Vector3(1.44f, 0.13f, -0.16f);
-                ((UnityEngine.Joint)this.hj).axis = new UnityEngine.Vector3(0f, 0f, 1f);
+                this.rdoor_left.transform.parent = null;
+                this.rdoor_left.gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
+                this.rdoor_left.gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
+                this.hj = this.rdoor_left.gameObject.GetComponent<UnityEngine.HingeJoint>();
+                this.hj.connectedBody = this.GetComponent<UnityEngine.Rigidbody>();
+                this.hj.anchor = new UnityEngine.Vector3(0.15f, -1.44f, -0.88f);
+                this.hj.autoConfigureConnectedAnchor = true;
+                this.hj.connectedAnchor = new UnityEngine.Vector3(1.44f, 0.13f, -0.16f);
+                this.hj.axis = new UnityEngine.Vector3(0f, 0f, 1f);
                 this.hj.useLimits = true;
                 {UnityEngine.JointLimits limits = this.hj.limits; limits.min = -90; this.hj.limits = limits;}{UnityEngine.JointLimits limits = this.hj.limits; limits.max = 0; this.hj.limits = limits;}
-                ((UnityEngine.Joint)this.hj).breakForce = 5000f;
-                ((UnityEngine.Joint)this.hj).breakTorque = 5000f;
+                this.hj.breakForce = 5000f;
+                this.hj.breakTorque = 5000f;
             }
             // "bogaj" and "kapot" come loose only when they are the collider hit, never from hard
             // hits elsewhere. The struck collider itself becomes the hinged body, turning about
             // local X.
-            if ((((UnityEngine.Object)((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject).name == "bogaj" && this.have_joint[4]))
+            if ((collision.contacts[0].thisCollider.gameObject.name == "bogaj" && this.have_joint[4]))
             {
                 this.have_joint[4] = false;
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).transform.parent = null;
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
                 this.hj = ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.GetComponent<UnityEngine.HingeJoint>();
-                ((UnityEngine.Joint)this.hj).connectedBody = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
-                ((UnityEngine.Joint)this.hj).anchor = new UnityEngine.Vector3(-0.09f, -0.24f, 0.7f);
-                ((UnityEngine.Joint)this.hj).autoConfigureConnectedAnchor = true;
-                ((UnityEngine.Joint)this.hj).connectedAnchor = new UnityEngine.Vector3(-0.15f, 1.59f, -3.36f);
-                ((UnityEngine.Joint)this.hj).axis = new UnityEngine.Vector3(1f, 0f, 0f);
+                this.hj.connectedBody = this.GetComponent<UnityEngine.Rigidbody>();
+                this.hj.anchor = new UnityEngine.Vector3(-0.09f, -0.24f, 0.7f);
+                this.hj.autoConfigureConnectedAnchor = true;
+                this.hj.connectedAnchor = new UnityEngine.Vector3(-0.15f, 1.59f, -3.36f);
+                this.hj.axis = new UnityEngine.Vector3(1f, 0f, 0f);
                 this.hj.useLimits = true;
                 {UnityEngine.JointLimits limits = this.hj.limits; limits.min = 0; this.hj.limits = limits;}{UnityEngine.JointLimits limits = this.hj.limits; limits.max = 90; this.hj.limits = limits;}
-                ((UnityEngine.Joint)this.hj).breakForce = 5000f;
-                ((UnityEngine.Joint)this.hj).breakTorque = 5000f;
+                this.hj.breakForce = 5000f;
+                this.hj.breakTorque = 5000f;
             }
-            if ((((UnityEngine.Object)((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject).name == "kapot" && this.have_joint[5]))
+            if ((collision.contacts[0].thisCollider.gameObject.name == "kapot" && this.have_joint[5]))
             {
                 this.have_joint[5] = false;
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).transform.parent = null;
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
                 this.hj = ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.GetComponent<UnityEngine.HingeJoint>();
-                ((UnityEngine.Joint)this.hj).connectedBody = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
-                ((UnityEngine.Joint)this.hj).anchor = new UnityEngine.Vector3(0f, 1.11f, 0.12f);
-                ((UnityEngine.Joint)this.hj).autoConfigureConnectedAnchor = true;
-                ((UnityEngine.Joint)this.hj).connectedAnchor = new UnityEngine.Vector3(-0.05f, 0.76f, 1.95f);
-                ((UnityEngine.Joint)this.hj).axis = new UnityEngine.Vector3(1f, 0f, 0f);
+                this.hj.connectedBody = this.GetComponent<UnityEngine.Rigidbody>();
+                this.hj.anchor = new UnityEngine.Vector3(0f, 1.11f, 0.12f);
+                this.hj.autoConfigureConnectedAnchor = true;
+                this.hj.connectedAnchor = new UnityEngine.Vector3(-0.05f, 0.76f, 1.95f);
+                this.hj.axis = new UnityEngine.Vector3(1f, 0f, 0f);
                 this.hj.useLimits = true;
                 {UnityEngine.JointLimits limits = this.hj.limits; limits.min = -90; this.hj.limits = limits;}{UnityEngine.JointLimits limits = this.hj.limits; limits.max = 0; this.hj.limits = limits;}
-                ((UnityEngine.Joint)this.hj).breakForce = 5000f;
-                ((UnityEngine.Joint)this.hj).breakTorque = 5000f;
+                this.hj.breakForce = 5000f;
+                this.hj.breakTorque = 5000f;
             }
         }
     }
@@ -280,7 +280,7 @@ public class deformNitro : UnityEngine.MonoBehaviour
         if (!(this.sleep))
         {
             // With bounceBackSpeed zero or less, dents stay and sleep is never set again.
-            if (!((double)this.bounceBackSpeed <= 0))
+            if (!(this.bounceBackSpeed <= 0))
             {
                 this.sleep = true;
                 // Every part dented so far springs back toward its own rest shape.
@@ -298,7 +298,7 @@ public class deformNitro : UnityEngine.MonoBehaviour
                         verts[i] += (this.permaVerts[i] - verts[i]) * (UnityEngine.Time.deltaTime * this.bounceBackSpeed);
                         // Any vertex still at least bounceBackSleepCap away keeps Update working next
                         // frame.
-                        if (!((double)(this.permaVerts[i] - verts[i]).magnitude < (double)this.bounceBackSleepCap))
+                        if (!((this.permaVerts[i] - verts[i]).magnitude < this.bounceBackSleepCap))
                         {
                             this.sleep = false;
                         }
@@ -319,33 +319,33 @@ public class deformNitro : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual float UsedMass(UnityEngine.Collision collision)
     {
-        // Casting a UnityEngine.Object to bool is false for null or destroyed objects.
-        if (!((bool)((UnityEngine.Object)collision.rigidbody)))
+        // A UnityEngine.Object tests false when it is null or destroyed.
+        if (!collision.rigidbody)
         {
-            if (!((bool)((UnityEngine.Object)((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>())))
+            if (!this.GetComponent<UnityEngine.Rigidbody>())
             {
                 return 1;
             }
             else
             {
-                return ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>().mass;
+                return this.GetComponent<UnityEngine.Rigidbody>().mass;
             }
         }
         else
         {
-            if (!((bool)((UnityEngine.Object)((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>())))
+            if (!this.GetComponent<UnityEngine.Rigidbody>())
             {
                 return collision.rigidbody.mass;
             }
             else
             {
-                if ((double)collision.rigidbody.mass > (double)((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>().mass)
+                if (collision.rigidbody.mass > this.GetComponent<UnityEngine.Rigidbody>().mass)
                 {
                     return collision.rigidbody.mass;
                 }
                 else
                 {
-                    return ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>().mass;
+                    return this.GetComponent<UnityEngine.Rigidbody>().mass;
                 }
             }
         }

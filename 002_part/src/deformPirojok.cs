@@ -73,32 +73,32 @@ public class deformPirojok : UnityEngine.MonoBehaviour
     public virtual void Awake()
     {
         // Without a "MeshCar" child, Find returns null and the next lines throw.
-        this.meshCar = ((UnityEngine.Component)this).transform.Find("MeshCar");
+        this.meshCar = this.transform.Find("MeshCar");
         this.door_left = this.meshCar.Find("left_door");
         this.door_right = this.meshCar.Find("right_door");
         for (int i = 0; i < this.have_joint.Length; ++i)
         {
             this.have_joint[i] = true;
         }
-        this.car_colliders = ((UnityEngine.Component)((UnityEngine.Component)this).transform).gameObject.GetComponentsInChildren<UnityEngine.Collider>();
+        this.car_colliders = this.transform.gameObject.GetComponentsInChildren<UnityEngine.Collider>();
     }
 
     public virtual void OnCollisionEnter(UnityEngine.Collision collision)
     {
         // Only colliders that carry a MeshFilter are dented or detached.
-        if (((UnityEngine.Component)collision.contacts[0].thisCollider).GetComponent<UnityEngine.MeshFilter>() != (UnityEngine.Object)null)
+        if (collision.contacts[0].thisCollider.GetComponent<UnityEngine.MeshFilter>() != null)
         {
             // Reading .mesh gives this object its own mesh instance, so the shared asset stays
             // untouched.
-            this.mesh = ((UnityEngine.Component)collision.contacts[0].thisCollider).GetComponent<UnityEngine.MeshFilter>().mesh;
-            this.deformobj = ((UnityEngine.Component)collision.contacts[0].thisCollider).transform;
+            this.mesh = collision.contacts[0].thisCollider.GetComponent<UnityEngine.MeshFilter>().mesh;
+            this.deformobj = collision.contacts[0].thisCollider.transform;
             // Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
             // whole dent and the part springs back to it whatever hits come later.
             if (!this.restShapes.TryGetValue(this.mesh, out this.permaVerts)) this.restShapes[this.mesh] = this.permaVerts = this.mesh.vertices;
             if (this.onCollision)
             {
                 // The threshold is compared with relative speed, not force.
-                if (!((double)collision.relativeVelocity.magnitude < (double)this.minForce))
+                if (!(collision.relativeVelocity.magnitude < this.minForce))
                 {
                     this.sleep = false;
                     // Mesh.vertices returns a copy, which takes effect only when assigned back.
@@ -116,8 +116,8 @@ public class deformPirojok : UnityEngine.MonoBehaviour
                         {
                             UnityEngine.ContactPoint contact = array[j];
                             this.point = this.tf.MultiplyPoint(contact.point);
-                            this.vec = this.tf.MultiplyVector((UnityEngine.Vector3)(collision.relativeVelocity * this.UsedMass(collision)));
-                            if (!((double)(this.point - workingVerts[i]).magnitude >= (double)this.deformRadius))
+                            this.vec = this.tf.MultiplyVector(collision.relativeVelocity * this.UsedMass(collision));
+                            if (!((this.point - workingVerts[i]).magnitude >= this.deformRadius))
                             {
                                 // Linear falloff from the contact to the radius edge. Speed 10,
                                 // mass 1, radius 1, distance 0.25 and multiplier 0.1 move a vertex
@@ -126,9 +126,9 @@ public class deformPirojok : UnityEngine.MonoBehaviour
                                 // Zero or less disables the cap. Otherwise the offset from the
                                 // stored position is shortened to maxDeform, keeping its
                                 // direction.
-                                if (!((double)this.maxDeform <= 0))
+                                if (!(this.maxDeform <= 0))
                                 {
-                                    if (!((double)(workingVerts[i] - this.permaVerts[i]).magnitude <= (double)this.maxDeform))
+                                    if (!((workingVerts[i] - this.permaVerts[i]).magnitude <= this.maxDeform))
                                     {
                                         workingVerts[i] = this.permaVerts[i] + (workingVerts[i] - this.permaVerts[i]).normalized * this.maxDeform;
                                     }
@@ -147,96 +147,96 @@ public class deformPirojok : UnityEngine.MonoBehaviour
             }
             // The front doors come off when hit directly or in any MeshFilter hit faster than 40.
             // The flag is cleared first so a door is detached only once.
-            if ((((UnityEngine.Object)((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject).name == "left_door" && this.have_joint[0]) || (this.have_joint[0] && !((double)collision.relativeVelocity.magnitude <= 40)))
+            if ((collision.contacts[0].thisCollider.gameObject.name == "left_door" && this.have_joint[0]) || (this.have_joint[0] && !(collision.relativeVelocity.magnitude <= 40)))
             {
                 this.have_joint[0] = false;
-                ((UnityEngine.Component)this.door_left).transform.parent = null;
-                ((UnityEngine.Component)this.door_left).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
-                ((UnityEngine.Component)this.door_left).gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
+                this.door_left.transform.parent = null;
+                this.door_left.gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
+                this.door_left.gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
                 // Unparented with its own Rigidbody, the door is hinged to the car's Rigidbody
                 // about its local Z axis.
-                this.hj = ((UnityEngine.Component)this.door_left).gameObject.GetComponent<UnityEngine.HingeJoint>();
-                ((UnityEngine.Joint)this.hj).connectedBody = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
-                ((UnityEngine.Joint)this.hj).anchor = new UnityEngine.Vector3(-1.72f, 6.21f, -5.1f);
-                ((UnityEngine.Joint)this.hj).autoConfigureConnectedAnchor = true;
-                ((UnityEngine.Joint)this.hj).connectedAnchor = new UnityEngine.Vector3(1.53f, 1.31f, -1.44f);
-                ((UnityEngine.Joint)this.hj).axis = new UnityEngine.Vector3(0f, 0f, 1f);
+                this.hj = this.door_left.gameObject.GetComponent<UnityEngine.HingeJoint>();
+                this.hj.connectedBody = this.GetComponent<UnityEngine.Rigidbody>();
+                this.hj.anchor = new UnityEngine.Vector3(-1.72f, 6.21f, -5.1f);
+                this.hj.autoConfigureConnectedAnchor = true;
+                this.hj.connectedAnchor = new UnityEngine.Vector3(1.53f, 1.31f, -1.44f);
+                this.hj.axis = new UnityEngine.Vector3(0f, 0f, 1f);
                 // JointLimits is a struct, so each bound is set on a copy and written back. The
                 // joint breaks past 5000 force or torque.
                 this.hj.useLimits = true;
                 {UnityEngine.JointLimits limits = this.hj.limits; limits.min = -90; this.hj.limits = limits;}{UnityEngine.JointLimits limits = this.hj.limits; limits.max = 0; this.hj.limits = limits;}
-                ((UnityEngine.Joint)this.hj).breakForce = 5000f;
-                ((UnityEngine.Joint)this.hj).breakTorque = 5000f;
+                this.hj.breakForce = 5000f;
+                this.hj.breakTorque = 5000f;
             }
-            if ((((UnityEngine.Object)((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject).name == "right_door" && this.have_joint[1]) || (this.have_joint[1] && !((double)collision.relativeVelocity.magnitude <= 40)))
+            if ((collision.contacts[0].thisCollider.gameObject.name == "right_door" && this.have_joint[1]) || (this.have_joint[1] && !(collision.relativeVelocity.magnitude <= 40)))
             {
                 this.have_joint[1] = false;
-                ((UnityEngine.Component)this.door_right).transform.parent = null;
-                ((UnityEngine.Component)this.door_right).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
-                ((UnityEngine.Component)this.door_right).gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
-                this.hj = ((UnityEngine.Component)this.door_right).gameObject.GetComponent<UnityEngine.HingeJoint>();
-                ((UnityEngine.Joint)this.hj).connectedBody = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
-                ((UnityEngine.Joint)this.hj).anchor = new UnityEngine.Vector3(-1.71f, 6.45f, -5.96f);
-                ((UnityEngine.Joint)this.hj).autoConfigureConnectedAnchor = true;
-                ((UnityEngine.Joint)this.hj).connectedAnchor = new UnityEngine.Vector3(-1.56f, 1.22f, -1.44f);
-                ((UnityEngine.Joint)this.hj).axis = new UnityEngine.Vector3(0f, 0f, 1f);
+                this.door_right.transform.parent = null;
+                this.door_right.gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
+                this.door_right.gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
+                this.hj = this.door_right.gameObject.GetComponent<UnityEngine.HingeJoint>();
+                this.hj.connectedBody = this.GetComponent<UnityEngine.Rigidbody>();
+                this.hj.anchor = new UnityEngine.Vector3(-1.71f, 6.45f, -5.96f);
+                this.hj.autoConfigureConnectedAnchor = true;
+                this.hj.connectedAnchor = new UnityEngine.Vector3(-1.56f, 1.22f, -1.44f);
+                this.hj.axis = new UnityEngine.Vector3(0f, 0f, 1f);
                 this.hj.useLimits = true;
                 {UnityEngine.JointLimits limits = this.hj.limits; limits.min = -90; this.hj.limits = limits;}{UnityEngine.JointLimits limits = this.hj.limits; limits.max = 0; this.hj.limits = limits;}
-                ((UnityEngine.Joint)this.hj).breakForce = 5000f;
-                ((UnityEngine.Joint)this.hj).breakTorque = 5000f;
+                this.hj.breakForce = 5000f;
+                this.hj.breakTorque = 5000f;
             }
             // The rear doors and "kapot" come loose only when they are themselves the collider
             // hit. The struck collider becomes the hinged body.
-            if ((((UnityEngine.Object)((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject).name == "zad_left_door" && this.have_joint[4]))
+            if ((collision.contacts[0].thisCollider.gameObject.name == "zad_left_door" && this.have_joint[4]))
             {
                 this.have_joint[4] = false;
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).transform.parent = null;
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
                 this.hj = ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.GetComponent<UnityEngine.HingeJoint>();
-                ((UnityEngine.Joint)this.hj).connectedBody = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
-                ((UnityEngine.Joint)this.hj).anchor = new UnityEngine.Vector3(5.95f, 0f, -3.63f);
-                ((UnityEngine.Joint)this.hj).autoConfigureConnectedAnchor = true;
-                ((UnityEngine.Joint)this.hj).connectedAnchor = new UnityEngine.Vector3(1.1f, 2.13f, 3.69f);
-                ((UnityEngine.Joint)this.hj).axis = new UnityEngine.Vector3(0f, 0f, 1f);
+                this.hj.connectedBody = this.GetComponent<UnityEngine.Rigidbody>();
+                this.hj.anchor = new UnityEngine.Vector3(5.95f, 0f, -3.63f);
+                this.hj.autoConfigureConnectedAnchor = true;
+                this.hj.connectedAnchor = new UnityEngine.Vector3(1.1f, 2.13f, 3.69f);
+                this.hj.axis = new UnityEngine.Vector3(0f, 0f, 1f);
                 this.hj.useLimits = true;
                 {UnityEngine.JointLimits limits = this.hj.limits; limits.min = 0; this.hj.limits = limits;}{UnityEngine.JointLimits limits = this.hj.limits; limits.max = 90; this.hj.limits = limits;}
-                ((UnityEngine.Joint)this.hj).breakForce = 5000f;
-                ((UnityEngine.Joint)this.hj).breakTorque = 5000f;
+                this.hj.breakForce = 5000f;
+                this.hj.breakTorque = 5000f;
             }
-            if ((((UnityEngine.Object)((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject).name == "zad_right_door" && this.have_joint[3]))
+            if ((collision.contacts[0].thisCollider.gameObject.name == "zad_right_door" && this.have_joint[3]))
             {
                 this.have_joint[3] = false;
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).transform.parent = null;
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
                 this.hj = ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.GetComponent<UnityEngine.HingeJoint>();
-                ((UnityEngine.Joint)this.hj).connectedBody = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
-                ((UnityEngine.Joint)this.hj).anchor = new UnityEngine.Vector3(-5.45f, 0.66f, -1.06f);
-                ((UnityEngine.Joint)this.hj).autoConfigureConnectedAnchor = true;
-                ((UnityEngine.Joint)this.hj).connectedAnchor = new UnityEngine.Vector3(-1.1f, 2.14f, 3.65f);
-                ((UnityEngine.Joint)this.hj).axis = new UnityEngine.Vector3(0f, 0f, 1f);
+                this.hj.connectedBody = this.GetComponent<UnityEngine.Rigidbody>();
+                this.hj.anchor = new UnityEngine.Vector3(-5.45f, 0.66f, -1.06f);
+                this.hj.autoConfigureConnectedAnchor = true;
+                this.hj.connectedAnchor = new UnityEngine.Vector3(-1.1f, 2.14f, 3.65f);
+                this.hj.axis = new UnityEngine.Vector3(0f, 0f, 1f);
                 this.hj.useLimits = true;
                 {UnityEngine.JointLimits limits = this.hj.limits; limits.min = -90; this.hj.limits = limits;}{UnityEngine.JointLimits limits = this.hj.limits; limits.max = 0; this.hj.limits = limits;}
-                ((UnityEngine.Joint)this.hj).breakForce = 5000f;
-                ((UnityEngine.Joint)this.hj).breakTorque = 5000f;
+                this.hj.breakForce = 5000f;
+                this.hj.breakTorque = 5000f;
             }
-            if ((((UnityEngine.Object)((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject).name == "kapot" && this.have_joint[2]))
+            if ((collision.contacts[0].thisCollider.gameObject.name == "kapot" && this.have_joint[2]))
             {
                 this.have_joint[2] = false;
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).transform.parent = null;
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
                 ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.AddComponent(typeof(UnityEngine.HingeJoint));
                 this.hj = ((UnityEngine.Component)collision.contacts[0].thisCollider).gameObject.GetComponent<UnityEngine.HingeJoint>();
-                ((UnityEngine.Joint)this.hj).connectedBody = ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>();
-                ((UnityEngine.Joint)this.hj).anchor = new UnityEngine.Vector3(0f, -12.92f, 0.91f);
-                ((UnityEngine.Joint)this.hj).autoConfigureConnectedAnchor = true;
-                ((UnityEngine.Joint)this.hj).connectedAnchor = new UnityEngine.Vector3(0f, 1.9f, -1.85f);
-                ((UnityEngine.Joint)this.hj).axis = new UnityEngine.Vector3(1f, 0f, 0f);
+                this.hj.connectedBody = this.GetComponent<UnityEngine.Rigidbody>();
+                this.hj.anchor = new UnityEngine.Vector3(0f, -12.92f, 0.91f);
+                this.hj.autoConfigureConnectedAnchor = true;
+                this.hj.connectedAnchor = new UnityEngine.Vector3(0f, 1.9f, -1.85f);
+                this.hj.axis = new UnityEngine.Vector3(1f, 0f, 0f);
                 this.hj.useLimits = true;
                 {UnityEngine.JointLimits limits = this.hj.limits; limits.min = 0; this.hj.limits = limits;}{UnityEngine.JointLimits limits = this.hj.limits; limits.max = 90; this.hj.limits = limits;}
-                ((UnityEngine.Joint)this.hj).breakForce = 5000f;
-                ((UnityEngine.Joint)this.hj).breakTorque = 5000f;
+                this.hj.breakForce = 5000f;
+                this.hj.breakTorque = 5000f;
             }
         }
     }
@@ -248,7 +248,7 @@ public class deformPirojok : UnityEngine.MonoBehaviour
         {
             // With bounceBackSpeed zero or less, dents are permanent and Update keeps checking
             // each frame.
-            if (!((double)this.bounceBackSpeed <= 0))
+            if (!(this.bounceBackSpeed <= 0))
             {
                 this.sleep = true;
                 // Every part dented so far springs back toward its own rest shape.
@@ -263,7 +263,7 @@ public class deformPirojok : UnityEngine.MonoBehaviour
                         // Closes the fraction deltaTime * bounceBackSpeed of the gap each frame, 0.2%
                         // at speed 0.1 with 0.02 s frames. A product of 1 or more snaps or overshoots.
                         verts[i] += (this.permaVerts[i] - verts[i]) * (UnityEngine.Time.deltaTime * this.bounceBackSpeed);
-                        if (!((double)(this.permaVerts[i] - verts[i]).magnitude < (double)this.bounceBackSleepCap))
+                        if (!((this.permaVerts[i] - verts[i]).magnitude < this.bounceBackSleepCap))
                         {
                             this.sleep = false;
                         }
@@ -282,32 +282,32 @@ public class deformPirojok : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual float UsedMass(UnityEngine.Collision collision)
     {
-        if (!((bool)((UnityEngine.Object)collision.rigidbody)))
+        if (!collision.rigidbody)
         {
-            if (!((bool)((UnityEngine.Object)((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>())))
+            if (!this.GetComponent<UnityEngine.Rigidbody>())
             {
                 return 1;
             }
             else
             {
-                return ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>().mass;
+                return this.GetComponent<UnityEngine.Rigidbody>().mass;
             }
         }
         else
         {
-            if (!((bool)((UnityEngine.Object)((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>())))
+            if (!this.GetComponent<UnityEngine.Rigidbody>())
             {
                 return collision.rigidbody.mass;
             }
             else
             {
-                if ((double)collision.rigidbody.mass > (double)((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>().mass)
+                if (collision.rigidbody.mass > this.GetComponent<UnityEngine.Rigidbody>().mass)
                 {
                     return collision.rigidbody.mass;
                 }
                 else
                 {
-                    return ((UnityEngine.Component)this).GetComponent<UnityEngine.Rigidbody>().mass;
+                    return this.GetComponent<UnityEngine.Rigidbody>().mass;
                 }
             }
         }

@@ -98,10 +98,10 @@ public class deformRam : MonoBehaviour {
 			fdoor_right.gameObject.AddComponent(typeof(HingeJoint));
 			hj = fdoor_right.gameObject.GetComponent<HingeJoint>();
 			hj.connectedBody = this.GetComponent<Rigidbody>();
-			hj.anchor = new Vector3(1.003e+4f, (float)0, -3.499e+3f);
+			hj.anchor = new Vector3(10030f, 0, -3499f);
 			hj.autoConfigureConnectedAnchor = true;
 			hj.connectedAnchor = new Vector3(-1.23f, -0.11f, -2.32f);
-			hj.axis = new Vector3((float)0, (float)0, (float)1);
+			hj.axis = new Vector3(0, 0, 1);
 			hj.useLimits = true;
 			int minAngle = -90;
 			// JointLimits is a struct, so changes apply only when assigned back to hj.limits.
@@ -113,8 +113,8 @@ public class deformRam : MonoBehaviour {
 			maxLimits.max = maxAngle;
 			hj.limits = maxLimits;
 			// The part falls off once the hinge carries more than 5000 force or torque.
-			hj.breakForce = (float)5000;
-			hj.breakTorque = (float)5000;
+			hj.breakForce = 5000;
+			hj.breakTorque = 5000;
 			}
 		if ((collision.contacts[0].thisCollider.gameObject.name == "rdoor_right") && have_joint[1] || have_joint[1] && !(collision.relativeVelocity.magnitude <= 40)) {
 			have_joint[1] = false;
@@ -123,10 +123,10 @@ public class deformRam : MonoBehaviour {
 			rdoor_right.gameObject.AddComponent(typeof(HingeJoint));
 			hj = rdoor_right.gameObject.GetComponent<HingeJoint>();
 			hj.connectedBody = this.GetComponent<Rigidbody>();
-			hj.anchor = new Vector3(+1.234e+3f, (float)0, -1.7742e+3f);
+			hj.anchor = new Vector3(1234f, 0, -1774.2f);
 			hj.autoConfigureConnectedAnchor = true;
-			hj.connectedAnchor = new Vector3(-1.24f, +0.11f, -0.850f);
-			hj.axis = new Vector3((float)0, (float)0, (float)1);
+			hj.connectedAnchor = new Vector3(-1.24f, 0.11f, -0.85f);
+			hj.axis = new Vector3(0, 0, 1);
 			hj.useLimits = true;
 			int minAngle = -90;
 			JointLimits  minLimits = hj.limits;
@@ -136,8 +136,8 @@ public class deformRam : MonoBehaviour {
 			JointLimits  maxLimits = hj.limits;
 			maxLimits.max = maxAngle;
 			hj.limits = maxLimits;
-			hj.breakForce = (float)5000;
-			hj.breakTorque = (float)5000;
+			hj.breakForce = 5000;
+			hj.breakTorque = 5000;
 			}
 		if ((collision.contacts[0].thisCollider.gameObject.name == "fdoor_left") && have_joint[2] || have_joint[2] && !(collision.relativeVelocity.magnitude <= 40)) {
 			have_joint[2] = false;
@@ -146,10 +146,10 @@ public class deformRam : MonoBehaviour {
 			fdoor_left.gameObject.AddComponent(typeof(HingeJoint));
 			hj = fdoor_left.gameObject.GetComponent<HingeJoint>();
 			hj.connectedBody = this.GetComponent<Rigidbody>();
-			hj.anchor = new Vector3(1.0009e+4f, (float)0, -2.5E+3f);
+			hj.anchor = new Vector3(10009f, 0, -2500f);
 			hj.autoConfigureConnectedAnchor = true;
-			hj.connectedAnchor = new Vector3(+1.02f, +0.01f, -2.31f);
-			hj.axis = new Vector3((float)0, (float)0, (float)1);
+			hj.connectedAnchor = new Vector3(1.02f, 0.01f, -2.31f);
+			hj.axis = new Vector3(0, 0, 1);
 			hj.useLimits = true;
 			int minAngle = 0;
 			JointLimits  minLimits = hj.limits;
@@ -159,8 +159,8 @@ public class deformRam : MonoBehaviour {
 			JointLimits  maxLimits = hj.limits;
 			maxLimits.max = maxAngle;
 			hj.limits = maxLimits;
-			hj.breakForce = (float)5000;
-			hj.breakTorque = (float)5000;
+			hj.breakForce = 5000;
+			hj.breakTorque = 5000;
 			}
 		if ((collision.contacts[0].thisCollider.gameObject.name == "rdoor_left") && have_joint[3] || have_joint[3] && !(collision.relativeVelocity.magnitude <= 40)) {
 			have_joint[3] = false;
@@ -169,10 +169,10 @@ public class deformRam : MonoBehaviour {
 			rdoor_left.gameObject.AddComponent(typeof(HingeJoint));
 			hj = rdoor_left.gameObject.GetComponent<HingeJoint>();
 			hj.connectedBody = this.GetComponent<Rigidbody>();
-			hj.anchor = new Vector3(-9.882e+2f, (float)0, -2.5E+3f);
+			hj.anchor = new Vector3(-988.2f, 0, -2500f);
 			hj.autoConfigureConnectedAnchor = true;
-			hj.connectedAnchor = new Vector3(+1.03f, +0.01f, -0.880f);
-			hj.axis = new Vector3((float)0, (float)0, (float)1);
+			hj.connectedAnchor = new Vector3(1.03f, 0.01f, -0.88f);
+			hj.axis = new Vector3(0, 0, 1);
 			hj.useLimits = true;
 			int minAngle = 0;
 			JointLimits  minLimits = hj.limits;
@@ -182,8 +182,8 @@ public class deformRam : MonoBehaviour {
 			JointLimits  maxLimits = hj.limits;
 			maxLimits.max = maxAngle;
 			hj.limits = maxLimits;
-			hj.breakForce = (float)5000;
-			hj.breakTorque = (float)5000;
+			hj.breakForce = 5000;
+			hj.breakTorque = 5000;
 			}
 		// Unlike the doors, these two detach only when they are the part hit.
 		if ((collision.contacts[0].thisCollider.gameObject.name == "bogaj") && have_joint[4]) {
@@ -193,10 +193,10 @@ public class deformRam : MonoBehaviour {
 			collision.contacts[0].thisCollider.gameObject.AddComponent(typeof(HingeJoint));
 			hj = collision.contacts[0].thisCollider.gameObject.GetComponent<HingeJoint>();
 			hj.connectedBody = this.GetComponent<Rigidbody>();
-			hj.anchor = new Vector3((float)0, (float)0, -3.7E+3f);
+			hj.anchor = new Vector3(0, 0, -3700f);
 			hj.autoConfigureConnectedAnchor = true;
 			hj.connectedAnchor = new Vector3(-0.1f, -0.23f, -2.8f);
-			hj.axis = new Vector3((float)0, (float)1, (float)0);
+			hj.axis = new Vector3(0, 1, 0);
 			hj.useLimits = true;
 			int minAngle = -90;
 			JointLimits  minLimits = hj.limits;
@@ -206,8 +206,8 @@ public class deformRam : MonoBehaviour {
 			JointLimits  maxLimits = hj.limits;
 			maxLimits.max = maxAngle;
 			hj.limits = maxLimits;
-			hj.breakForce = (float)5000;
-			hj.breakTorque = (float)5000;
+			hj.breakForce = 5000;
+			hj.breakTorque = 5000;
 			}
 		if ((collision.contacts[0].thisCollider.gameObject.name == "kapot") && have_joint[5]) {
 			have_joint[5] = false;
@@ -216,10 +216,10 @@ public class deformRam : MonoBehaviour {
 			collision.contacts[0].thisCollider.gameObject.AddComponent(typeof(HingeJoint));
 			hj = collision.contacts[0].thisCollider.gameObject.GetComponent<HingeJoint>();
 			hj.connectedBody = this.GetComponent<Rigidbody>();
-			hj.anchor = new Vector3(-4950, (float)0, (float)0);
+			hj.anchor = new Vector3(-4950, 0, 0);
 			hj.autoConfigureConnectedAnchor = true;
-			hj.connectedAnchor = new Vector3(-0.1f, +0.5f, -2.5f);
-			hj.axis = new Vector3((float)0, (float)1, (float)0);
+			hj.connectedAnchor = new Vector3(-0.1f, 0.5f, -2.5f);
+			hj.axis = new Vector3(0, 1, 0);
 			hj.useLimits = true;
 			int minAngle = -90;
 			JointLimits  minLimits = hj.limits;
@@ -259,6 +259,6 @@ public class deformRam : MonoBehaviour {
 	public virtual float UsedMass ( Collision collision  ){
 		// Uses the heavier of the two rigidbodies, the only one if just one exists, or 1 if
 		// neither.
-		return !(bool)collision.rigidbody ? (!(bool)this.GetComponent<Rigidbody>() ? 1 : this.GetComponent<Rigidbody>().mass) : (!(bool)this.GetComponent<Rigidbody>() ? collision.rigidbody.mass : collision.rigidbody.mass <= this.GetComponent<Rigidbody>().mass ? this.GetComponent<Rigidbody>().mass : collision.rigidbody.mass);
+		return !collision.rigidbody ? (!this.GetComponent<Rigidbody>() ? 1 : this.GetComponent<Rigidbody>().mass) : (!this.GetComponent<Rigidbody>() ? collision.rigidbody.mass : collision.rigidbody.mass <= this.GetComponent<Rigidbody>().mass ? this.GetComponent<Rigidbody>().mass : collision.rigidbody.mass);
 	}
 }

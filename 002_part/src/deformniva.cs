@@ -84,7 +84,7 @@ public class deformniva : MonoBehaviour
 		int length;
 		// Only colliders with a MeshFilter are handled; a hit on any other collider neither dents
 		// nor detaches anything.
-		if ((bool)collision.contacts[0].thisCollider.GetComponent<MeshFilter>())
+		if (collision.contacts[0].thisCollider.GetComponent<MeshFilter>())
 		{
 			mesh = collision.contacts[0].thisCollider.GetComponent<MeshFilter>().mesh;
 			deformobj = collision.contacts[0].thisCollider.transform;
@@ -270,6 +270,6 @@ public class deformniva : MonoBehaviour
 	/// </summary>
 	public virtual float UsedMass(Collision collision)
 	{
-		return (!(bool)collision.rigidbody) ? ((!(bool)GetComponent<Rigidbody>()) ? 1 : GetComponent<Rigidbody>().mass) : ((!(bool)GetComponent<Rigidbody>()) ? collision.rigidbody.mass : ((!(collision.rigidbody.mass <= GetComponent<Rigidbody>().mass)) ? collision.rigidbody.mass : GetComponent<Rigidbody>().mass));
+		return (!collision.rigidbody) ? ((!GetComponent<Rigidbody>()) ? 1 : GetComponent<Rigidbody>().mass) : ((!GetComponent<Rigidbody>()) ? collision.rigidbody.mass : ((!(collision.rigidbody.mass <= GetComponent<Rigidbody>().mass)) ? collision.rigidbody.mass : GetComponent<Rigidbody>().mass));
 	}
 }

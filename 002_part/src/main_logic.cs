@@ -1177,7 +1177,7 @@ public class main_logic : MonoBehaviour
 			// Total coins are written before the double offer. A successful double video adds
 			// level_coins once more.
 			PlayerPrefs.SetInt( "coins", ( PlayerPrefs.GetInt( "coins" ) + level_coins ) );
-			manu_win_endless_topspeed.text = ( top_speed_text + " : " + ( car.GetComponent( typeof(car_control) ) as car_control ).top_speed + "KM/H" );
+			manu_win_endless_topspeed.text = ( top_speed_text + " : " + car.GetComponent<car_control>().top_speed + "KM/H" );
 			if ( billing != null && level_coins > 0 )
 			{
 				billing.SendMessage( "GetDoubleButton", SendMessageOptions.DontRequireReceiver );
@@ -1256,7 +1256,7 @@ public class main_logic : MonoBehaviour
 			StartCoroutine( hand() );
 		}
 		menu_win_time.text = ( level_time_text + " : " + timer_gui_text.text );
-		manu_win_topspeed.text = ( top_speed_text + " : " + ( car.GetComponent( typeof(car_control) ) as car_control ).top_speed + "KM/H" );
+		manu_win_topspeed.text = ( top_speed_text + " : " + car.GetComponent<car_control>().top_speed + "KM/H" );
 	}
 	
 	/// <summary>
