@@ -90,40 +90,40 @@ public class GUICorrection : MonoBehaviour
 		}
 		
 		if (left_right == true) {
-			int i1 = 0;
-			while (i1 < 25) {
-				if (second_obj != null && i1 == 10)
+			int i = 0;
+			while (i < 25) {
+				if (second_obj != null && i == 10)
 					second_obj.SendMessage ("Anim", SendMessageOptions.DontRequireReceiver);
 				transform.position = new Vector3 ((transform.position.x + 0.04f), transform.position.y, transform.position.z);
 				
 				yield return new WaitForSeconds (0.01f);
-				i1++;
+				i++;
 			}
 			
 		}
 		
 		if (up_down == true) {
-			int i2 = 0;
-			while (i2 < 25) {
-				if (second_obj != null && i2 == 10)
+			int i = 0;
+			while (i < 25) {
+				if (second_obj != null && i == 10)
 					second_obj.SendMessage ("Anim", SendMessageOptions.DontRequireReceiver);
 				transform.position = new Vector3 (transform.position.x, (transform.position.y - 0.04f), transform.position.z);
 				
 				yield return new WaitForSeconds (0.01f);
-				i2++;
+				i++;
 			}
 			
 		}
 		
 		if (down_up == true) {
-			int i3 = 0;
-			while (i3 < 25) {
-				if (second_obj != null && i3 == 10)
+			int i = 0;
+			while (i < 25) {
+				if (second_obj != null && i == 10)
 					second_obj.SendMessage ("Anim", SendMessageOptions.DontRequireReceiver);
 				transform.position = new Vector3 (transform.position.x, (transform.position.y + 0.04f), transform.position.z);
 				
 				yield return new WaitForSeconds (0.01f);
-				i3++;
+				i++;
 			}
 		}
 		
@@ -199,10 +199,9 @@ public class GUICorrection : MonoBehaviour
 		// Ads on tap are checked every frame, but only touches in the Began phase count, so a held
 		// finger triggers them once.
 		if (After_Click == true) {
-			Touch[] touch_logger = Input.touches;
-			int z = 0;
-			for (int j = touch_logger.Length; z < j; z++)
-					if (textur.HitTest (touch_logger [z].position) == true && touch_logger [z].phase == TouchPhase.Began) {
+			Touch[] touches = Input.touches;
+			for (int z = 0; z < touches.Length; z++)
+					if (textur.HitTest (touches [z].position) == true && touches [z].phase == TouchPhase.Began) {
 						if (ads != null && needAd == true) {
 							if (admob == true)
 								ads.SendMessage ("ShowAtNextLevel", SendMessageOptions.DontRequireReceiver);

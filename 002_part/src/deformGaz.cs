@@ -20,11 +20,9 @@ public class deformGaz : MonoBehaviour
 		rdoor_right = meshCar.Find("rdoor_right");
 		kapot = meshCar.Find("kapot");
 		bogaj = meshCar.Find("bogaj");
-		int num = 0;
 		// true means the part is still fixed to the body and its joint can be rebuilt once.
-		bool[] array = have_joint;
-		for (int index = array.Length; num < index; num++)
-			array[num] = true;
+		for (int i = 0; i < have_joint.Length; i++)
+			have_joint[i] = true;
 		joint_anhors[0] = fdoor_right
 			.GetComponent<HingeJoint>()
 			.anchor;
@@ -200,59 +198,44 @@ public class deformGaz : MonoBehaviour
 					sleep = false;
 					Vector3[] vertices = mesh.vertices;
 					tf = deformobj.worldToLocalMatrix;
-					int num = 0;
-					int num2 = vertices.Length - 1;
-					// An empty vertex array skips the loop. The break on num == num2 ends it after
-					// the last vertex.
-					if (num <= num2)
+					for (int i = 0; i < vertices.Length; i++)
 					{
-						while (true)
+						foreach (ContactPoint contactPoint in collision.contacts)
 						{
-							ContactPoint[] contacts = collision.contacts;
-							int index = 0;
-							ContactPoint[] array = contacts;
-							for (int length = array.Length; index < length; index++)
+							point = tf.MultiplyPoint(contactPoint
+								.point);
+							// vec is relative velocity times UsedMass in mesh space, so heavy
+							// fast hits dent far more. MultiplyVector ignores translation.
+							vec = tf.MultiplyVector(
+								collision.relativeVelocity *
+								UsedMass(collision));
+							if (!((point - vertices[i]).magnitude
+								>= deformRadius))
 							{
-								ContactPoint contactPoint = array[index];
-								point = tf.MultiplyPoint(contactPoint
-									.point);
-								// vec is relative velocity times UsedMass in mesh space, so heavy
-								// fast hits dent far more. MultiplyVector ignores translation.
-								vec = tf.MultiplyVector(
-									collision.relativeVelocity *
-									UsedMass(collision));
-								if (!((point - vertices[num]).magnitude
-									>= deformRadius))
-								{
-									// Push falls off linearly with distance. With deformRadius 1,
-									// a vertex 0.25 away and multiplier 0.1, it moves by 0.075
-									// times vec.
-									vertices[num] = vertices[num] + vec *
-										(deformRadius -
-										 (point - vertices[
-											num]).magnitude) /
-										deformRadius * multiplier;
+								// Push falls off linearly with distance. With deformRadius 1,
+								// a vertex 0.25 away and multiplier 0.1, it moves by 0.075
+								// times vec.
+								vertices[i] = vertices[i] + vec *
+									(deformRadius -
+									 (point - vertices[
+										i]).magnitude) /
+									deformRadius * multiplier;
 
-									// maxDeform of 0 or less disables the clamp. Otherwise the
-									// vertex is pulled back along its offset to exactly maxDeform
-									// from the rest shape.
-									if (!(maxDeform <= 0f))
-										if (!((vertices[num] -
-											   permaVerts[
-												   num]).magnitude <=
-											  maxDeform))
-											vertices[num] =
-												permaVerts[num] +
-												(vertices[num] -
-												 permaVerts[
-													 num]).normalized *
-												maxDeform;
-								}
+								// maxDeform of 0 or less disables the clamp. Otherwise the
+								// vertex is pulled back along its offset to exactly maxDeform
+								// from the rest shape.
+								if (!(maxDeform <= 0f))
+									if (!((vertices[i] -
+										   permaVerts[
+											   i]).magnitude <=
+										  maxDeform))
+										vertices[i] =
+											permaVerts[i] +
+											(vertices[i] -
+											 permaVerts[
+												 i]).normalized *
+											maxDeform;
 							}
-
-							if (num == num2)
-								break;
-							num++;
 						}
 					}
 
@@ -482,29 +465,20 @@ public class deformGaz : MonoBehaviour
 				mesh = part.Key;
 				permaVerts = part.Value;
 				Vector3[] vertices = mesh.vertices;
-				int num = 0;
-				int num2 = vertices.Length - 1;
-				if (num <= num2)
+				for (int i = 0; i < vertices.Length; i++)
 				{
-					while (true)
-					{
-						// Each frame closes a fraction of the remaining gap: speed 2 at deltaTime 0.02
-						// closes 4%. A product of 1 or more overshoots the rest shape.
-						vertices[num] = vertices[num] + (permaVerts[num] -
-							                                 vertices[
-								                                 num]) *
-							(Time.deltaTime * bounceBackSpeed);
+					// Each frame closes a fraction of the remaining gap: speed 2 at deltaTime 0.02
+					// closes 4%. A product of 1 or more overshoots the rest shape.
+					vertices[i] = vertices[i] + (permaVerts[i] -
+						                                 vertices[
+							                                 i]) *
+						(Time.deltaTime * bounceBackSpeed);
 
-						// The mesh goes back to sleep only when every vertex is within
-						// bounceBackSleepCap of its rest position.
-						if (!((permaVerts[num] - vertices[num]).magnitude <
-							  bounceBackSleepCap))
-							sleep = false;
-
-						if (num == num2)
-							break;
-						num++;
-					}
+					// The mesh goes back to sleep only when every vertex is within
+					// bounceBackSleepCap of its rest position.
+					if (!((permaVerts[i] - vertices[i]).magnitude <
+						  bounceBackSleepCap))
+						sleep = false;
 				}
 
 				mesh.vertices = vertices;

@@ -63,28 +63,27 @@ public class deformGija : MonoBehaviour
                 // go through the world-to-local matrix. MultiplyVector drops the translation.
                 this.tf = this.deformobj.worldToLocalMatrix;
 
-                for (int num = 0; num < vertices.Length; num++)
+                for (int i = 0; i < vertices.Length; i++)
                 {
                     // Every contact in range adds its own push, so overlapping contacts stack, and
                     // the cap is reapplied after each one.
-                    int j = 0;
                     ContactPoint[] contacts = collision.contacts;
-                    for (int k = contacts.Length; j < k; j++)
+                    for (int j = 0; j < contacts.Length; j++)
                     {
                         this.point = this.tf.MultiplyPoint(contacts[j].point);
                         this.vec = this.tf.MultiplyVector(collision.relativeVelocity * this.UsedMass(collision));
-                        if (Vector3.Distance(this.point, vertices[num]) < this.deformRadius)
+                        if (Vector3.Distance(this.point, vertices[i]) < this.deformRadius)
                         {
                             // With unit scale, 10 units/s along x times a mass of 1200 gives a
                             // push of 12000. A vertex 0.5 from the contact, with deformRadius 1
                             // and multiplier 0.1, then moves 12000 * 0.5 * 0.1 = 600 units before
                             // the cap.
-                            vertices[num] += this.vec * (this.deformRadius - Vector3.Distance(this.point, vertices[num])) / this.deformRadius * this.multiplier;
+                            vertices[i] += this.vec * (this.deformRadius - Vector3.Distance(this.point, vertices[i])) / this.deformRadius * this.multiplier;
                             // A maxDeform of 0 or less turns the cap off. Otherwise the vertex is
                             // pulled back along its offset to exactly maxDeform from the snapshot.
-                            if (this.maxDeform > 0 && Vector3.Distance(vertices[num], this.permaVerts[num]) > this.maxDeform)
+                            if (this.maxDeform > 0 && Vector3.Distance(vertices[i], this.permaVerts[i]) > this.maxDeform)
                             {
-                                vertices[num] = this.permaVerts[num] + (vertices[num] - this.permaVerts[num]).normalized * this.maxDeform;
+                                vertices[i] = this.permaVerts[i] + (vertices[i] - this.permaVerts[i]).normalized * this.maxDeform;
                             }
                         }
                     }
@@ -254,9 +253,7 @@ public class deformGija : MonoBehaviour
                 this.mesh = part.Key;
                 this.permaVerts = part.Value;
                 Vector3[] vertices = this.mesh.vertices;
-                int i = 0;
-                Vector3[] vector = vertices;
-                for (int j = vector.Length; i < j; i++)
+                for (int i = 0; i < vertices.Length; i++)
                 {
                     // Each frame closes the fraction Time.deltaTime * bounceBackSpeed of the remaining
                     // gap, e.g. 0.02 s * 2 = 4 % per frame, so the return slows as it nears the

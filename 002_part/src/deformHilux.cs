@@ -124,14 +124,12 @@ public class deformHilux : MonoBehaviour
             hj.useLimits = true;
             // JointLimits is a struct, so it is copied, edited and assigned back. Right-side parts
             // get -90..0 and left-side parts 0..90.
-            float _min = -90;
             JointLimits limits = hj.limits;
-            limits.min = _min;
+            limits.min = -90;
             hj.limits = limits;
-            float _max = 0;
-            JointLimits limits2 = hj.limits;
-            limits2.max = _max;
-            hj.limits = limits2;
+            limits = hj.limits;
+            limits.max = 0;
+            hj.limits = limits;
             // Past this force or torque the joint breaks and the part is left as a free body.
             hj.breakForce = 5000;
             hj.breakTorque = 5000;
@@ -148,14 +146,12 @@ public class deformHilux : MonoBehaviour
             hj.connectedAnchor = new Vector3(-1.06f, 0.79f, 0.09f);
             hj.axis = new Vector3(0, 0, 1);
             hj.useLimits = true;
-            float _min2 = -90;
-            JointLimits limits3 = hj.limits;
-            limits3.min = _min2;
-            hj.limits = limits3;
-            float _max2 = 0;
-            JointLimits limits4 = hj.limits;
-            limits4.max = _max2;
-            hj.limits = limits4;
+            JointLimits limits = hj.limits;
+            limits.min = -90;
+            hj.limits = limits;
+            limits = hj.limits;
+            limits.max = 0;
+            hj.limits = limits;
             hj.breakForce = 5000;
             hj.breakTorque = 5000;
         }
@@ -171,14 +167,12 @@ public class deformHilux : MonoBehaviour
             hj.connectedAnchor = new Vector3(1.16f, 0.73f, -1.53f);
             hj.axis = new Vector3(0, 0, 1);
             hj.useLimits = true;
-            float _min3 = 0;
-            JointLimits limits5 = hj.limits;
-            limits5.min = _min3;
-            hj.limits = limits5;
-            float _max3 = 90;
-            JointLimits limits6 = hj.limits;
-            limits6.max = _max3;
-            hj.limits = limits6;
+            JointLimits limits = hj.limits;
+            limits.min = 0;
+            hj.limits = limits;
+            limits = hj.limits;
+            limits.max = 90;
+            hj.limits = limits;
             hj.breakForce = 5000;
             hj.breakTorque = 5000;
         }
@@ -194,14 +188,12 @@ public class deformHilux : MonoBehaviour
             hj.connectedAnchor = new Vector3(1.2f, 0.8f, -0.13f);
             hj.axis = new Vector3(0, 0, 1);
             hj.useLimits = true;
-            float _min4 = 0;
-            JointLimits limits7 = hj.limits;
-            limits7.min = _min4;
-            hj.limits = limits7;
-            float _max4 = 90;
-            JointLimits limits8 = hj.limits;
-            limits8.max = _max4;
-            hj.limits = limits8;
+            JointLimits limits = hj.limits;
+            limits.min = 0;
+            hj.limits = limits;
+            limits = hj.limits;
+            limits.max = 90;
+            hj.limits = limits;
             hj.breakForce = 5000;
             hj.breakTorque = 5000;
         }
@@ -219,14 +211,12 @@ public class deformHilux : MonoBehaviour
             hj.connectedAnchor = new Vector3(0.06f, 0.43f, 3.15f);
             hj.axis = new Vector3(0, 1, 0);
             hj.useLimits = true;
-            float _min5 = -90;
-            JointLimits limits9 = hj.limits;
-            limits9.min = _min5;
-            hj.limits = limits9;
-            float _max5 = 0;
-            JointLimits limits10 = hj.limits;
-            limits10.max = _max5;
-            hj.limits = limits10;
+            JointLimits limits = hj.limits;
+            limits.min = -90;
+            hj.limits = limits;
+            limits = hj.limits;
+            limits.max = 0;
+            hj.limits = limits;
             hj.breakForce = 5000;
             hj.breakTorque = 5000;
         }
@@ -242,14 +232,12 @@ public class deformHilux : MonoBehaviour
             hj.connectedAnchor = new Vector3(0.06f, 0.97f, -1.71f);
             hj.axis = new Vector3(0, 1, 0);
             hj.useLimits = true;
-            float _min6 = -90;
-            JointLimits limits11 = hj.limits;
-            limits11.min = _min6;
-            hj.limits = limits11;
-            float _max6 = 0;
-            JointLimits limits12 = hj.limits;
-            limits12.max = _max6;
-            hj.limits = limits12;
+            JointLimits limits = hj.limits;
+            limits.min = -90;
+            hj.limits = limits;
+            limits = hj.limits;
+            limits.max = 0;
+            hj.limits = limits;
             hj.breakForce = 5000;
             hj.breakTorque = 5000;
         }

@@ -118,19 +118,17 @@ public class deformLand : MonoBehaviour {
 				hj.axis = new Vector3 (0,0,1);
 				hj.useLimits = true;
 				
-				var limits = -90;
 				// JointLimits is a struct, so the limits are copied, changed and assigned back.
 				// Editing hj.limits.min directly would not compile.
-				var set_limits = hj.limits;
+				var limits = hj.limits;
 				// Right-side doors swing from -90 to 0 degrees and left-side doors from 0 to 90,
 				// mirroring each other about the same axis.
-				set_limits.min = limits;
-				var apply_limits = hj.limits = set_limits;
+				limits.min = -90;
+				hj.limits = limits;
 				
-				var limits4 = 0;
-				var set_limits8 = hj.limits;
-				set_limits8.max = limits4;
-				var apply_limits15 = hj.limits = set_limits8;
+				limits = hj.limits;
+				limits.max = 0;
+				hj.limits = limits;
 				
 				// Once the hinge exceeds these limits it breaks and the part falls off.
 				hj.breakForce=5000;
@@ -152,15 +150,13 @@ public class deformLand : MonoBehaviour {
 				hj.axis = new Vector3 (0,0,1);
 				hj.useLimits = true;
 				
-				var limits2 = -90;
-				var set_limits2 = hj.limits;
-				set_limits2.min = limits2;
-				var apply_limits2 = hj.limits = set_limits2;
+				var limits = hj.limits;
+				limits.min = -90;
+				hj.limits = limits;
 				
-				var limits3 = 0;
-				var set_limits6 = hj.limits;
-				set_limits6.max = limits3;
-				var apply_limits13 = hj.limits = set_limits6;
+				limits = hj.limits;
+				limits.max = 0;
+				hj.limits = limits;
 				
 				hj.breakForce=5000;
 				hj.breakTorque=5000;
@@ -181,15 +177,13 @@ public class deformLand : MonoBehaviour {
 				hj.axis = new Vector3 (0,0,1);
 				hj.useLimits = true;
 				
-				var limits5 = 0;
-				var set_limits4 = hj.limits;
-				set_limits4.min = limits5;
-				var apply_limits6 = hj.limits = set_limits4;
+				var limits = hj.limits;
+				limits.min = 0;
+				hj.limits = limits;
 				
-				var limits6 = 90;
-				var set_limits9 = hj.limits;
-				set_limits9.max = limits6;
-				var apply_limits16 = hj.limits = set_limits9;
+				limits = hj.limits;
+				limits.max = 90;
+				hj.limits = limits;
 				
 				hj.breakForce=5000;
 				hj.breakTorque=5000;
@@ -210,15 +204,13 @@ public class deformLand : MonoBehaviour {
 				hj.axis = new Vector3 (0,0,1);
 				hj.useLimits = true;
 				
-				var limits7 = 0;
-				var set_limits5 = hj.limits;
-				set_limits5.min = limits7;
-				var apply_limits7 = hj.limits = set_limits5;
+				var limits = hj.limits;
+				limits.min = 0;
+				hj.limits = limits;
 				
-				var limits8 = 90;
-				var set_limits10 = hj.limits;
-				set_limits10.max = limits8;
-				var apply_limits17 = hj.limits = set_limits10;
+				limits = hj.limits;
+				limits.max = 90;
+				hj.limits = limits;
 				
 				hj.breakForce=5000;
 				hj.breakTorque=5000;
@@ -240,14 +232,12 @@ public class deformLand : MonoBehaviour {
 				hj.axis = new Vector3 (1,0,0);
 				hj.useLimits = true;
 				
-				var limits9 = 0;
-				var set_limits7 = hj.limits;
-				set_limits7.min = limits9;
-				var apply_limits8 = hj.limits = set_limits7;
-				var limits10 = 90;
-				var set_limits11 = hj.limits;
-				set_limits11.max = limits10;
-				var apply_limits18 = hj.limits = set_limits11;
+				var limits = hj.limits;
+				limits.min = 0;
+				hj.limits = limits;
+				limits = hj.limits;
+				limits.max = 90;
+				hj.limits = limits;
 				
 				hj.breakForce=5000;
 				hj.breakTorque=5000;
@@ -269,15 +259,13 @@ public class deformLand : MonoBehaviour {
 				hj.axis = new Vector3 (1,0,0);
 				hj.useLimits = true;
 				
-				var limits11 = -90;
-				var set_limits12 = hj.limits;
-				set_limits12.min = limits11;
-				var apply_limits12 = hj.limits = set_limits12;
+				var limits = hj.limits;
+				limits.min = -90;
+				hj.limits = limits;
 				
-				var limits12 = 0;
-				var set_limits13 = hj.limits;
-				set_limits13.max = limits12;
-				var apply_limits19 = hj.limits = set_limits13;
+				limits = hj.limits;
+				limits.max = 0;
+				hj.limits = limits;
 				
 				hj.breakForce=5000;
 				hj.breakTorque=5000;

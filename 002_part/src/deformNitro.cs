@@ -117,11 +117,11 @@ public class deformNitro : UnityEngine.MonoBehaviour
                     while (i < workingVerts.Length)
                     {
                         int j = 0;
-                        UnityEngine.ContactPoint[] array = collision.contacts;
-                        int contactCount = array.Length;
+                        UnityEngine.ContactPoint[] contacts = collision.contacts;
+                        int contactCount = contacts.Length;
                         while (j < contactCount)
                         {
-                            UnityEngine.ContactPoint contact = array[j];
+                            UnityEngine.ContactPoint contact = contacts[j];
                             this.point = this.tf.MultiplyPoint(contact.point);
                             // The push is relative velocity scaled by the mass from UsedMass, and
                             // it is the same for every contact.

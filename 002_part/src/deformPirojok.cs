@@ -110,11 +110,11 @@ public class deformPirojok : UnityEngine.MonoBehaviour
                     while (i < workingVerts.Length)
                     {
                         int j = 0;
-                        UnityEngine.ContactPoint[] array = collision.contacts;
-                        int contactCount = array.Length;
+                        UnityEngine.ContactPoint[] contacts = collision.contacts;
+                        int contactCount = contacts.Length;
                         while (j < contactCount)
                         {
-                            UnityEngine.ContactPoint contact = array[j];
+                            UnityEngine.ContactPoint contact = contacts[j];
                             this.point = this.tf.MultiplyPoint(contact.point);
                             this.vec = this.tf.MultiplyVector(collision.relativeVelocity * this.UsedMass(collision));
                             if (!((this.point - workingVerts[i]).magnitude >= this.deformRadius))

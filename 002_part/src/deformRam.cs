@@ -245,8 +245,7 @@ public class deformRam : MonoBehaviour {
 				permaVerts = part.Value;
 				Vector3[]  verts = mesh.vertices;
 				for (int i = 0, count = verts.Length; i< count; i++) {
-					ref Vector3 p = ref verts[i];
-					p = verts[i] + ((permaVerts[i] - verts[i])* (Time.deltaTime* bounceBackSpeed));
+					verts[i] = verts[i] + ((permaVerts[i] - verts[i])* (Time.deltaTime* bounceBackSpeed));
 					if (!((permaVerts[i] - verts[i]).magnitude < bounceBackSleepCap))
 							sleep = false;
 						}

@@ -65,13 +65,11 @@ public class deformniva : MonoBehaviour
 		meshCar = transform.Find("MeshCar");
 		door_left = meshCar.Find("left_door");
 		door_right = meshCar.Find("right_door");
-		int num = 0;
 		// Slots run 0 left_door, 1 right_door, 2 kapot, 3 bogaj; each turns false once that part
 		// is hinged, so a part is detached only once.
-		bool[] array = have_joint;
-		for (int length = array.Length; num < length; num++)
+		for (int i = 0; i < have_joint.Length; i++)
 		{
-			array[num] = true;
+			have_joint[i] = true;
 		}
 		car_colliders = transform.gameObject.GetComponentsInChildren<Collider>();
 	}
@@ -79,9 +77,6 @@ public class deformniva : MonoBehaviour
 	public virtual void OnCollisionEnter(Collision collision)
 	{
 		print(collision.contacts[0].thisCollider);
-		Transform transform;
-		ContactPoint[] contacts;
-		int length;
 		// Only colliders with a MeshFilter are handled; a hit on any other collider neither dents
 		// nor detaches anything.
 		if (collision.contacts[0].thisCollider.GetComponent<MeshFilter>())
@@ -91,45 +86,41 @@ public class deformniva : MonoBehaviour
 			// Each part's rest shape is taken at its first hit and kept, so maxDeform bounds the
 			// whole dent and the part springs back to it whatever hits come later.
 			if (!restShapes.TryGetValue(mesh, out permaVerts)) restShapes[mesh] = permaVerts = mesh.vertices;
-			Vector3[] array;
-			int i;
 			if (onCollision)
 			{
-				transform = deformobj;
 				// Below minForce there is no dent, but the door checks below still run.
 				if (!(collision.relativeVelocity.magnitude < minForce))
 				{
 					sleep = false;
-					array = mesh.vertices;
-					tf = transform.worldToLocalMatrix;
-					for (i = 0; i < array.Length; i++)
+					Vector3[] verts = mesh.vertices;
+					tf = deformobj.worldToLocalMatrix;
+					for (int i = 0; i < verts.Length; i++)
 					{
-						int num = 0;
-						contacts = collision.contacts;
-						length = contacts.Length;
-						while (num < length)
+						int j = 0;
+						ContactPoint[] contacts = collision.contacts;
+						while (j < contacts.Length)
 						{
-							point = tf.MultiplyPoint(contacts[num].point);
+							point = tf.MultiplyPoint(contacts[j].point);
 							// The push scales with the larger mass, e.g. relative speed 10 and
 							// mass 2 give a world push of length 20.
 							vec = tf.MultiplyVector(collision.relativeVelocity * UsedMass(collision));
-							if (!((point - array[i]).magnitude >= deformRadius))
+							if (!((point - verts[i]).magnitude >= deformRadius))
 							{
 								// Linear falloff: a vertex at half the radius moves vec * 0.5 *
 								// multiplier, e.g. 20 * 0.5 * 0.1 = 1.
-								array[i] = array[i] + vec * (deformRadius - (point - array[i]).magnitude) / deformRadius * multiplier;
+								verts[i] = verts[i] + vec * (deformRadius - (point - verts[i]).magnitude) / deformRadius * multiplier;
 								// A maxDeform of zero or less turns the clamp off.
-								if (!(maxDeform <= 0f) && !((array[i] - permaVerts[i]).magnitude <= maxDeform))
+								if (!(maxDeform <= 0f) && !((verts[i] - permaVerts[i]).magnitude <= maxDeform))
 								{
-									array[i] = permaVerts[i] + (array[i] - permaVerts[i]).normalized * maxDeform;
+									verts[i] = permaVerts[i] + (verts[i] - permaVerts[i]).normalized * maxDeform;
 								}
 							}
-							num++;
+							j++;
 						}
 					}
 					// mesh.vertices hands back a copy, so edits only take effect when the array is
 					// assigned back.
-					mesh.vertices = array;
+					mesh.vertices = verts;
 					mesh.RecalculateNormals();
 					mesh.RecalculateBounds();
 				}
@@ -154,9 +145,9 @@ public class deformniva : MonoBehaviour
 				JointLimits limits = hj.limits;
 				limits.min = 0f;
 				hj.limits = limits;
-				JointLimits limits2 = hj.limits;
-				limits2.max = 90f;
-				hj.limits = limits2;
+				limits = hj.limits;
+				limits.max = 90f;
+				hj.limits = limits;
 				hj.breakForce = 5000f;
 				hj.breakTorque = 5000f;
 			}
@@ -173,12 +164,12 @@ public class deformniva : MonoBehaviour
 				hj.connectedAnchor = new Vector3(-1.7f, -0.31f, -2f);
 				hj.axis = new Vector3(0, 1, 0);
 				hj.useLimits = true;
-				JointLimits limits3 = hj.limits;
-				limits3.min = 0f;
-				hj.limits = limits3;
-				JointLimits limits4 = hj.limits;
-				limits4.max = 90f;
-				hj.limits = limits4;
+				JointLimits limits = hj.limits;
+				limits.min = 0f;
+				hj.limits = limits;
+				limits = hj.limits;
+				limits.max = 90f;
+				hj.limits = limits;
 				hj.breakForce = 5000f;
 				hj.breakTorque = 5000f;
 			}
@@ -196,12 +187,12 @@ public class deformniva : MonoBehaviour
 				hj.connectedAnchor = new Vector3(6.65f, 1.31f, 2.27f);
 				hj.axis = new Vector3(1, 0, 0);
 				hj.useLimits = true;
-				JointLimits limits5 = hj.limits;
-				limits5.min = -90f;
-				hj.limits = limits5;
-				JointLimits limits6 = hj.limits;
-				limits6.max = 0f;
-				hj.limits = limits6;
+				JointLimits limits = hj.limits;
+				limits.min = -90f;
+				hj.limits = limits;
+				limits = hj.limits;
+				limits.max = 0f;
+				hj.limits = limits;
 				hj.breakForce = 5000f;
 				hj.breakTorque = 5000f;
 			}
@@ -218,12 +209,12 @@ public class deformniva : MonoBehaviour
 				hj.connectedAnchor = new Vector3(-3.9f, 0.33f, -2.45f);
 				hj.axis = new Vector3(1, 0, 0);
 				hj.useLimits = true;
-				JointLimits limits7 = hj.limits;
-				limits7.min = 0f;
-				hj.limits = limits7;
-				JointLimits limits8 = hj.limits;
-				limits8.max = 90f;
-				hj.limits = limits8;
+				JointLimits limits = hj.limits;
+				limits.min = 0f;
+				hj.limits = limits;
+				limits = hj.limits;
+				limits.max = 90f;
+				hj.limits = limits;
 				hj.breakForce = 5000f;
 				hj.breakTorque = 5000f;
 			}
@@ -245,19 +236,19 @@ public class deformniva : MonoBehaviour
 			{
 				mesh = part.Key;
 				permaVerts = part.Value;
-				Vector3[] array = mesh.vertices;
-				for (int i = 0; i < array.Length; i++)
+				Vector3[] verts = mesh.vertices;
+				for (int i = 0; i < verts.Length; i++)
 				{
 					// Each frame closes a deltaTime * speed share of the gap; at 60 fps and speed 3
 					// that is 5% per frame.
-					array[i] = array[i] + (permaVerts[i] - array[i]) * (Time.deltaTime * bounceBackSpeed);
+					verts[i] = verts[i] + (permaVerts[i] - verts[i]) * (Time.deltaTime * bounceBackSpeed);
 					// Sleep resumes only when every vertex is within the cap.
-					if (!((permaVerts[i] - array[i]).magnitude < bounceBackSleepCap))
+					if (!((permaVerts[i] - verts[i]).magnitude < bounceBackSleepCap))
 					{
 						sleep = false;
 					}
 				}
-				mesh.vertices = array;
+				mesh.vertices = verts;
 				mesh.RecalculateNormals();
 				mesh.RecalculateBounds();
 			}

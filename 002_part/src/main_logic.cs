@@ -514,23 +514,22 @@ public class main_logic : MonoBehaviour
 				// Maps car progress to the marker's local x. The progress is the percentage of the
 				// start–finish span, scaled by 0.0076. Example: 50 % gives 0.38, and the full span
 				// gives 0.76.
-				float tx = ( 0.0076f * ( ( car.transform.position.x - start.transform.position.x ) / ( ( ( finish.transform.position.x - start.transform.position.x ) / 100 ) ) ) );
-				Vector3 tz = car_chron.localPosition;
-				tz.x = tx;
-				car_chron.localPosition = tz;
+				Vector3 pos = car_chron.localPosition;
+				pos.x = ( 0.0076f * ( ( car.transform.position.x - start.transform.position.x ) / ( ( ( finish.transform.position.x - start.transform.position.x ) / 100 ) ) ) );
+				car_chron.localPosition = pos;
 			}
 			// Keeps the marker within 0 to 0.76, the range the scale above produces for 0–100 %.
 			if ( !( car_chron.localPosition.x >= 0 ) )
 			{
-				Vector3 tr = car_chron.localPosition;
-				tr.x = 0;
-				car_chron.localPosition = tr;
+				Vector3 pos = car_chron.localPosition;
+				pos.x = 0;
+				car_chron.localPosition = pos;
 			}
 			if ( !( car_chron.localPosition.x <= 0.76f ) )
 			{
-				Vector3 to = car_chron.localPosition;
-				to.x = 0.76f;
-				car_chron.localPosition = to;
+				Vector3 pos = car_chron.localPosition;
+				pos.x = 0.76f;
+				car_chron.localPosition = pos;
 			}
 		}
 		// Win-menu buttons act only in normal levels. The endless result screen is handled in the
@@ -991,9 +990,9 @@ public class main_logic : MonoBehaviour
 		float val = 100;
 		while ( val > 1 )
 		{
-			Color tr = black_splash.color;
-			tr.a = ( val / 100 );
-			black_splash.color = tr;
+			Color color = black_splash.color;
+			color.a = ( val / 100 );
+			black_splash.color = color;
 			yield return new WaitForSeconds(0.01f);
 			--val;
 		}
@@ -1009,9 +1008,9 @@ public class main_logic : MonoBehaviour
 		float val = 0;
 		while ( val < 100 )
 		{
-			Color tr = black_splash.color;
-			tr.a = ( val / 100 );
-			black_splash.color = tr;
+			Color color = black_splash.color;
+			color.a = ( val / 100 );
+			black_splash.color = color;
 			yield return new WaitForSeconds(0.01f);
 			++val;
 		}
@@ -1130,18 +1129,18 @@ public class main_logic : MonoBehaviour
 		float w = 0;
 		while ( w < 50 )
 		{
-			Color ty = black_splash.color;
-			ty.a = ( w / 50 );
-			black_splash.color = ty;
+			Color color = black_splash.color;
+			color.a = ( w / 50 );
+			black_splash.color = color;
 			yield return new WaitForSeconds(0.01f);
 			++w;
 		}
 		float val = 50;
 		while ( val > 1 )
 		{
-			Color tq = black_splash.color;
-			tq.a = ( val / 50 );
-			black_splash.color = tq;
+			Color color = black_splash.color;
+			color.a = ( val / 50 );
+			black_splash.color = color;
 			yield return new WaitForSeconds(0.01f);
 			--val;
 		}
