@@ -245,11 +245,11 @@ public class main_logic : MonoBehaviour
 		double_button_text = double_ok_button.transform.Find( "text" ).GetComponent<GUIText>();
 		double_text = double_help_window.Find( "text" ).GetComponent<GUIText>();
 		double_hand = double_help_window.Find( "hand" ).GetComponent<GUITexture>();
-		for ( int i = 0; i < 6; i++ )
+		for ( int i = 0; i < coins_guis.Length; i++ )
 		{
 			coins_guis[i] = coins_root.Find( "menu_win_coin" + ( i + 1 ).ToString() ).GetComponent<GUITexture>();
 		}
-		for ( int j = 0; j < 6; j++ )
+		for ( int j = 0; j < coins_guis_x.Length; j++ )
 		{
 			coins_guis_x[j] = coins_root.Find( "menu_win_coin" + ( j + 1 ).ToString() + "x" ).GetComponent<GUITexture>();
 		}

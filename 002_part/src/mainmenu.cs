@@ -194,7 +194,7 @@ public class mainmenu : MonoBehaviour {
 		if(Application.isEditor){
 			
 			PlayerPrefs.SetInt("City",1);
-			for(int g=0;g<20;g++)PlayerPrefs.SetInt("level"+g,1);
+			for(int g=0;g<levels.Length;g++)PlayerPrefs.SetInt("level"+g,1);
 			for(int g=0;g<levels_city.Length;g++)PlayerPrefs.SetInt("desert"+(g+1),1);
 		}
 		// The camera's starting pose is stored here so CloseAutomat can put it back after
